@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+using Microsoft.AspNetCore.Mvc;
+using QuaraNo.Cms.Session;
+
+namespace QuaraNo.Cms.Cards
+{
+    /// <summary>
+    /// View model for a card form, adding the session request token to the card fields.
+    /// </summary>
+    public class CardViewModel : CardModel
+    {
+        /// <summary>
+        /// Validated by the session request check, so a post without a matching token is rejected.
+        /// </summary>
+        [SessionRequestValidation]
+        public string SesReq { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+using System.IO;
+using QuaraNo.Common.IO;
+using QuaraNo.Common.Imaging;
+using QuaraNo.Cms.Mimetype;
+
+namespace QuaraNo.Cms.Extensions
+{
+    public static class SiteOwnerExtensions
+    {
+        public static FileInfo? SiteImage(this SiteOwnerModel? siteOwner, string webroot)
+        {
+            var partialPath = siteOwner?.DefaultSiteIconPath;
+            if (string.IsNullOrEmpty(partialPath))
+                return null;
+
+            var file = new FileInfo(PathHelpers.Normalize(webroot, partialPath));
+            if (file == null || file.Exists == false)
+                return null;
+
+            // Returns a thumbnail that fits within 200 by 200, not the original file.
+            var thumbnail = file.Thumbnail(ThumbnailScaling.Fit, 200, 200);
+
+            return thumbnail;
+        }
+
+        public static FileInfo? SiteImage(this SiteOwnerModel? siteOwner, CmsRequestContext requestContext)
+        {
+            var twk = requestContext.ApplicationInfo();
+            // Gives null when there is no icon path or no web root.
+            if (!string.IsNullOrEmpty(siteOwner?.DefaultSiteIconPath) && !string.IsNullOrEmpty(twk.WebRootPath))
+                return SiteImage(siteOwner, twk.WebRootPath);
+
+            return null;
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaraNo.Cms;
+
+/// <summary>
+/// Adds a refresh token to the expired-login form; validation rules come from the base models.
+/// </summary>
+public class LoginRefreshExpireModel : LoginExpiredModel
+{
+    public string RefreshToken { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace QuaraNo.Cms.Maintenance
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class CmsMaintenanceHelper
+    {
+    }
+}

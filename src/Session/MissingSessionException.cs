@@ -1,0 +1,9 @@
+using System;
+
+namespace QuaraNo.Cms.Session {
+    public class MissingSessionException : Exception {
+        public MissingSessionException() {
+
+        }
+    }
+}

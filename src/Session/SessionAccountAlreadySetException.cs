@@ -1,0 +1,9 @@
+using System;
+
+namespace QuaraNo.Cms.Session {
+    public class SessionAccountAlreadySetException : Exception {
+        public SessionAccountAlreadySetException() {
+
+        }
+    }
+}

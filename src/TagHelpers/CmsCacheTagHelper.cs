@@ -1,0 +1,70 @@
+using Microsoft.AspNetCore.Razor.TagHelpers;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using QuaraNo.Cms.Nodes;
+using QuaraNo.Orm.Entities;
+
+namespace QuaraNo.Cms.TagHelpers;
+
+
+/// <summary>
+/// Caches rendered child content per page node across all requests, since the dictionary is static.
+/// </summary>
+[HtmlTargetElement("cms-cache")]
+public class CmsCacheTagHelper : TagHelper
+{
+    private static ConcurrentDictionary<string, CacheMethodOutput<string>> _cache = new ConcurrentDictionary<string, CacheMethodOutput<string>>();
+
+    [HtmlAttributeName("EntityFields")]
+    public List<iEntityField> EntityFields { get; set; }
+
+    [HtmlAttributeName("Timeout")]
+    public uint? Timeout { get; set; }
+
+    [HtmlAttributeName("Node")]
+    public SiteNode Node { get; set; }
+
+    public override void Process(TagHelperContext context, TagHelperOutput output)
+    {
+        // An empty tag name drops the cms-cache element itself and emits only its content.
+        output.TagName = string.Empty;
+
+        // Without a node id there is no cache key, so content is rendered every time.
+        if (Node?.Id == null)
+        {
+            output.Content.SetHtmlContent(RenderContent(output));
+            return;
+        }
+
+        output.Content.SetHtmlContent(GetOrCreateCacheContent(output, Node));
+    }
+
+    protected string GetOrCreateCacheContent(TagHelperOutput output, SiteNode node)
+    {
+        // The key is only the node id, so two cms-cache blocks on the same page share one entry
+        // and the first block's dependencies and timeout win.
+        var hashKey = node.Id.ToString();
+
+        var cacheValue = _cache.GetOrAdd(hashKey, (hash) => {
+
+            return new CacheMethodOutput<string>()
+            {
+                Dependencies = EntityFields,
+                TimeoutSeconds = Timeout
+            };
+        });
+        var content = cacheValue.GetObject(() =>
+        {
+            return RenderContent(output);
+        });
+        return content;
+    }
+
+    /// <summary>
+    /// Blocks on the async child content; it runs synchronously inside Process.
+    /// </summary>
+    public string RenderContent(TagHelperOutput output)
+    {
+        return output.GetChildContentAsync().Result.GetContent();
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Data.Common;
+using QuaraNo.Cms.Mailing;
+using QuaraNo.Cms.MailingScheme;
+using QuaraNo.Common.Schedular;
+
+namespace QuaraNo.Cms.Threading;
+/// <summary>
+/// Stops the scheduler and lists the schedule items of a given type.
+/// </summary>
+public interface iCmsSchedular
+{
+    void Stop();
+    /// <summary>
+    /// Returns every schedule item whose instance is of the given type.
+    /// </summary>
+    List<IScheduleItem> HasInstances(Type instanceType);
+}
