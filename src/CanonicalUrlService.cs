@@ -8,13 +8,6 @@ using QuaraNo.Cms.Requests;
 
 namespace QuaraNo.Cms
 {
-    public interface ICanonicalUrlService
-    {
-        string CanonicalUrl(IUrlHelper urlHelper, CmsRequestContext requestContext, HttpProtocols? protocol,
-                                       IDomainDnsEntity dnsEntity, string relativePath);
-
-    }
-       
     /// <summary>
     /// Resolves protocol, host and path into one absolute URL.
     /// </summary>
@@ -49,7 +42,7 @@ namespace QuaraNo.Cms
             else
             {
                 // A path that already carries a scheme is returned as is.
-                if (Validation.UriProtocol.IsMatch(relativePath))
+                if (QuaraNo.Common.Validation.UriProtocol.IsMatch(relativePath))
                 {
                     return relativePath;
                 }
@@ -83,13 +76,13 @@ namespace QuaraNo.Cms
             }
             if (protocol == null)
             {
-                // Auto is treated as https; an unknown domain or unset protocol falls back to
+                // Mixed is treated as https; an unknown domain or unset protocol falls back to
                 // http.
                 switch ((domain ?? requestContext.DomainCache().FirstOrDefault(d => d.Id == dnsEntity.FkDomain))
                     ?.Protocols)
                 {
-                    case DomainProtocols.Auto:
-                    case DomainProtocols.Https:
+                    case DomainProtocols.Mixed:
+                    case DomainProtocols.HttpsOnly:
                         protocol = HttpProtocols.Https;
                         break;
 

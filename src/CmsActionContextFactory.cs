@@ -21,9 +21,12 @@ namespace QuaraNo.Cms
 		{
 			get
 			{
-				// A registered ActionContext wins; otherwise a fresh one is built on every read,
-				// so callers should keep the result rather than read this property repeatedly.
-				return this.ServiceProvider.GetService<ActionContext>() ?? CreateActionContext();
+				// A registered ActionContext wins, then one on the current request; otherwise a fresh
+				// one is built on every read, so callers should keep the result rather than read this
+				// property repeatedly.
+				var httpContext = this.ServiceProvider.GetService<IHttpContextAccessor>()?.HttpContext;
+				return this.ServiceProvider.GetService<ActionContext>()
+					?? (httpContext != null ? new ActionContext(httpContext, httpContext.GetRouteData(), new ActionDescriptor()) : CreateActionContext());
 			}
 		}
 

@@ -61,7 +61,7 @@ public class CmsKeyValueStoreHelper
     {
         var storageEntity = entityHelper.FetchEntity<StorageEntity>(StorageFields.Label == key & StorageFields.FkDomain == domain.Id);
         // A missing row yields default; an existing row with a null Value still reaches To<T>.
-        return storageEntity?.Value.To<T>();
+        return storageEntity == null ? default : storageEntity.Value.To<T>();
     }
 
     public virtual T? Deserialize<T>(string key) where T : class, new()

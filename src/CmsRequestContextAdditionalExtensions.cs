@@ -100,6 +100,14 @@ namespace QuaraNo.Cms
         }
 
         /// <summary>
+        /// Gets the media helper.
+        /// </summary>
+        public static Media.MediaHelper MediaHelper(this CmsRequestContext requestContext)
+        {
+            return requestContext.Storage(() => requestContext.Services.GetService<Media.MediaHelper>());
+        }
+
+        /// <summary>
         /// Gets the application logging.
         /// </summary>
         /// <param name="requestContext">The request context.</param>

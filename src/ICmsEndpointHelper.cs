@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using System;
 using Microsoft.AspNetCore.Mvc.ApiExplorer;
-using QuaraNo.Cms.Registration;
 
 namespace QuaraNo.Cms;
 

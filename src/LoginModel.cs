@@ -7,7 +7,7 @@ namespace QuaraNo.Cms;
 /// Url and Endpoint carry no validation attributes and may be empty; only Email and Password are
 /// required.
 /// </summary>
-public class LoginModel
+public class SignInModel
 {
     [Required]
     [DataType(DataType.EmailAddress)]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using QuaraNo.Cms.Core;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.TrackMutations;
 using QuaraNo.Orm;

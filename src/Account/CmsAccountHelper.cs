@@ -467,7 +467,7 @@ public class CmsAccountHelper
 
 	protected virtual void SetMutation(CmsRequestContext requestContext, EntityHelper entityHelper, bool isNew, uint fkAccount)
 	{
-		AccountEntityMutationHandler.AddMutation(requestContext, entityHelper, fkAccount, isNew ? TypeOfMutation.Create : TypeOfMutation.Update);
+		AccountEntityMutationHandler.AddMutation(requestContext, entityHelper, fkAccount, isNew ? TypeOfMutation.Insert : TypeOfMutation.Update);
 	}
 
 	protected virtual bool SyncAvatar(CmsRequestContext requestContext, EntityHelper entityHelper, AccountEntity accountEntity, TemporaryUploadedFileModel? fileModel)
@@ -894,7 +894,7 @@ public class CmsAccountHelper
 			throw new Exception("Only local accounts passwords can be changed");
 		}
 
-		if (this.AccountPasswordHelper.ValidatePasswordRequirements(plainTextPassword) != ePasswordRequirementViolation.OK)
+		if (this.AccountPasswordHelper.ValidatePasswordRequirements(plainTextPassword) != PasswordValidation.OK)
 		{
 			throw new Exception("Password does not meet requirements");
 		}

@@ -2,7 +2,6 @@ using LiteDB;
 using System;
 using System.Collections.Generic;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Common.Validation;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Models;
 using QuaraNo.Common.Encryption;

@@ -6,9 +6,6 @@ using Microsoft.Extensions.Logging;
 
 using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Common.Mail;
-using QuaraNo.Cms.Common.UrlHelpers;
-using QuaraNo.Cms.Customization;
 using QuaraNo.Cms.Culture;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Localization;

@@ -10,10 +10,7 @@ namespace QuaraNo.Cms.Activities
     {
         [ActivityField(ActivityFieldIndex.Id)]
         public uint? FkActivity { get; set; }
-        /// <summary>
-        /// Marked with the id column attribute even though it holds the label text.
-        /// </summary>
-        [ActivityField(ActivityFieldIndex.Id)]
+        [ActivityField(ActivityFieldIndex.Label)]
         public string Label { get; set; }
         [ActivityField(ActivityFieldIndex.ObjectType)]
         public string ObjectType { get; set; }

@@ -75,7 +75,7 @@ namespace QuaraNo.Cms.BBCode
             do
             {
                 var liBuilder = new StringBuilder();
-                var afterLi = BBCodeProgressiveParser.Analyze(tagSet, context, parts, liBuilder, text, this, partIndex + 1, level + 1, forceTerminatingTag: true, trimLeadingLineFeed: true);
+                var afterLi = BBCodeProgressiveParser.Analyze(tagSet, context, parts, liBuilder, text, this, partIndex + 1, level + 1, null, true, returnOnListItem: true);
                 if (afterLi < 0)
                 {
                     break;
@@ -114,14 +114,14 @@ namespace QuaraNo.Cms.BBCode
             {
                 if (Parameters == eBBTagParameters.Single)
                 {
-                    builder.Insert(0, Common.Extensions.SimpleXmlTagGenerator.CreateOpenTag(style == ListStyle.Ordered ? "ol" : "ul", listParameters));
-                    builder.Append(Common.Extensions.SimpleXmlTagGenerator.CreateCloseTag(style == ListStyle.Ordered ? "ol" : "ul"));
+                    builder.Insert(0, QuaraNo.Common.Extensions.SimpleXmlTagGenerator.CreateOpenTag(style == ListStyle.Ordered ? "ol" : "ul", listParameters));
+                    builder.Append(QuaraNo.Common.Extensions.SimpleXmlTagGenerator.CreateCloseTag(style == ListStyle.Ordered ? "ol" : "ul"));
 
                 }
                 else
                 {
-                    builder.Insert(0, Common.Extensions.SimpleXmlTagGenerator.CreateOpenTag(style == ListStyle.Ordered ? "ol" : "ul", listParameters));
-                    builder.Append(Common.Extensions.SimpleXmlTagGenerator.CreateCloseTag(style == ListStyle.Ordered ? "ol" : "ul"));
+                    builder.Insert(0, QuaraNo.Common.Extensions.SimpleXmlTagGenerator.CreateOpenTag(style == ListStyle.Ordered ? "ol" : "ul", listParameters));
+                    builder.Append(QuaraNo.Common.Extensions.SimpleXmlTagGenerator.CreateCloseTag(style == ListStyle.Ordered ? "ol" : "ul"));
                 }
 
             }
@@ -162,7 +162,7 @@ namespace QuaraNo.Cms.BBCode
                 }
             }
 
-            result.Append(Common.Extensions.SimpleXmlTagGenerator.CreateOpenTag(style == ListStyle.Ordered ? "ol" : "ul", listParameters));
+            result.Append(QuaraNo.Common.Extensions.SimpleXmlTagGenerator.CreateOpenTag(style == ListStyle.Ordered ? "ol" : "ul", listParameters));
 
             for (int i = 0; i < Content.Length; i++)
             {

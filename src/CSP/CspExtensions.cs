@@ -1,6 +1,5 @@
 using QuaraNo.Cms;
 using QuaraNo.Cms.CSP;
-using QuaraNo.Cms.DependencyInjection;
 
 
 namespace QuaraNo.Cms.CSP

@@ -10,9 +10,9 @@ namespace QuaraNo.Cms.Cards
     public class CardViewModel : CardModel
     {
         /// <summary>
-        /// Validated by the session request check, so a post without a matching token is rejected.
+        /// Validated by the session request check ([SessionRequestValidator] on the receiving action), so a post
+        /// without a matching token is rejected.
         /// </summary>
-        [SessionRequestValidation]
         public string SesReq { get; set; }
     }
 }

@@ -1,10 +1,6 @@
 using QuaraNo.Cms;
 using QuaraNo.Cms.Localization;
-using QuaraNo.Cms.Collections;
-using QuaraNo.Cms.Storage;
-using QuaraNo.Cms.Common.Threading;
 using QuaraNo.Cms.Session;
-using QuaraNo.Cms.Response;
 using QuaraNo.Cms.Entities;
 
 using Microsoft.Extensions.Logging;

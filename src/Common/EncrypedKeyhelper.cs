@@ -77,7 +77,7 @@ namespace QuaraNo.Cms.Common
             return new JWT.Builder.JwtBuilder()
                  .WithAlgorithm(new JWT.Algorithms.HMACSHA256Algorithm())
                  .WithSecret(secret)
-                 .WithJsonSerializer(new JWT.Serializers.JsonNetSerializer())
+                 .WithSerializer(new JWT.Serializers.JsonNetSerializer())
                  .WithUrlEncoder(new JWT.JwtBase64UrlEncoder())
                  .MustVerifySignature();
         }
@@ -87,7 +87,10 @@ namespace QuaraNo.Cms.Common
         }
 
         public virtual string EncodeJwt(string secret, object model) {
-            return this.JwtBuilder(secret).Encode(model);
+            // The builder of this JWT version takes the payload as claims, one per JSON property.
+            var builder = this.JwtBuilder(secret);
+            foreach (var claim in Newtonsoft.Json.Linq.JObject.FromObject(model)) builder.AddClaim(claim.Key, claim.Value);
+            return builder.Encode();
         }
 
         /// <summary>

@@ -11,21 +11,21 @@ public class RandomHelper
 
     public virtual int Int32()
     {
-        return Encryption.RandomNumber.Int32();
+        return QuaraNo.Common.Encryption.RandomNumber.Int32();
     }
     
     public virtual int Int32(int max)
     {
-        return Encryption.RandomNumber.Int32(max);
+        return QuaraNo.Common.Encryption.RandomNumber.Int32(max);
     }
 
     public virtual int Int32(int min, int max)
     {
-        return Encryption.RandomNumber.Int32(min, max);
+        return QuaraNo.Common.Encryption.RandomNumber.Int32(min, max);
     }
     public virtual double Double(double min, double max)
     {
-        return Encryption.RandomNumber.Double(min, max);
+        return QuaraNo.Common.Encryption.RandomNumber.Double(min, max);
     }
 
     public virtual string CreateSalt(int length)

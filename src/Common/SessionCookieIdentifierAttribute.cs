@@ -2,7 +2,6 @@ using System;
 
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Requests;
-using QuaraNo.Cms.Security;
 using QuaraNo.Cms.Session;
 using QuaraNo.Common;
 
@@ -127,11 +126,11 @@ public class SessionCookieIdentifierAttribute : Attribute, ISessionCookieIdentif
 			SameSite = SameSite ?? SameSiteMode.Unspecified,
 		};
 
-		// Web applications use the host that was requested, so the cookie matches the address the
-		// browser used.
+		// Development does not redirect to the domain's host, so it uses the host that was
+		// requested and the cookie matches the address the browser used.
 		switch (requestContext.ApplicationInfo().ApplicationProfile)
 		{
-			case CmsApplicationProfile.WebApplication:
+			case CmsApplicationProfile.Development:
 				options.Domain = requestContext.GetService<ICmsDomainContext>()?.RequestedHostname ?? (requestContext as CmsOnlineRequestContext)?.Request?.Host.Host;
 				break;
 

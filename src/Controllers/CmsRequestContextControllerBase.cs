@@ -27,10 +27,7 @@ using QuaraNo.Cms.Models;
 using QuaraNo.Cms.Resources;
 using QuaraNo.Cms.Extensions.RequestContext;
 using QuaraNo.Common.Localization;
-using QuaraNo.Cms.Validation;
-using QuaraNo.Cms.Extensions.ValidationResult;
 using Microsoft.Extensions.Primitives;
-using QuaraNo.Cms.ErrorHandling.Extensions;
 using QuaraNo.Common.Extensions;
 
 namespace QuaraNo.Cms.Controllers {
@@ -233,7 +230,7 @@ namespace QuaraNo.Cms.Controllers {
 			} finally {
 				// The log is written exactly once on every path. It uses Error level whenever the
 				// download did not produce a result.
-				this.Log("Download", requestLog.ToString(), isError ? ApplicationLoggingLevel.Error : ApplicationLoggingLevel.Information);
+				this.Log("Download", requestLog.ToString(), isError ? ApplicationLoggingLevel.Error : ApplicationLoggingLevel.Message);
 			}
 
 			return null;

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Media;
@@ -192,7 +193,7 @@ namespace QuaraNo.Cms.Domain
                     // whatever format was uploaded.
                     uploadedFile
                     .ResizeAndSaveAs(iconFile, Image.Png, DefaultStorageScaling, DefaultStorageGravity,
-                      width: DefaultStorageSize, height: DefaultStorageSize);
+                      DefaultStorageSize, DefaultStorageSize);
 
                     entityHelper.Commit();
                 }

@@ -1,15 +1,6 @@
 namespace QuaraNo.Cms.EndPoints
 {
     /// <summary>
-    /// Where a described URL comes from.
-    /// </summary>
-    public enum SiteDescriptionUrlSource
-    {
-        Route,
-        File,
-    }
-
-    /// <summary>
     /// One entry of the site description; all flags are nullable, so an unset value stays distinct
     /// from false.
     /// </summary>

@@ -3,8 +3,6 @@ namespace QuaraNo.Cms.Entities;
 using System;
 using QuaraNo.Orm.Entities;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Module.Account.Entities;
-using QuaraNo.Cms.Module.Session.Entities;
 
 /// <summary>
 /// Table name is spelled cms_campagne_poll_anwers as stored; renaming it here points at a different

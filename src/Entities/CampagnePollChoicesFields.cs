@@ -3,7 +3,6 @@ namespace QuaraNo.Cms.Entities;
 using System;
 using QuaraNo.Orm.Entities;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Module.Mimetype.Entities;
 
 /// <summary>
 /// Field descriptors for cms_campagne_poll_choices; this table has no date columns.

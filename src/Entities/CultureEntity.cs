@@ -2,6 +2,7 @@ using QuaraNo.Orm.Filter;
 using QuaraNo.Orm.LiteDb.Extensions;
 using System;
 using QuaraNo.Orm.Entities;
+using QuaraNo.Cms.Common;
 
 namespace QuaraNo.Cms.Entities;
 

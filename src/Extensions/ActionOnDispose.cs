@@ -38,7 +38,7 @@ namespace QuaraNo.Cms.Extensions
         public static CmsRequestContext RequestContext(this ActionExecutingContext actionExecutingContext)
         {
             // Resolved from the request's services, so CmsRequestContext must be registered there.
-            return Extensions.GetService<CmsRequestContext>(actionExecutingContext);
+            return global::Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContextExtensions.GetService<CmsRequestContext>(actionExecutingContext);
         }
     }
 }

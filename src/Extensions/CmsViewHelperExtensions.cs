@@ -94,7 +94,7 @@ public static class CmsViewHelperExtensions
         if (string.IsNullOrEmpty(bodyClass))
             return;
 
-        (viewHelper.BodyClass ??= []).Add(bodyClass);
+        (viewHelper.BodyClass ??= new CssClassContainer()).Add(bodyClass);
     }
 
     /// <summary>

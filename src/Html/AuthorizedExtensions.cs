@@ -1,5 +1,6 @@
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Controllers;
+using QuaraNo.Cms.Controllers.Attributes;
 using QuaraNo.Cms.Extensions.RequestContext;
 using System;
 using System.ComponentModel.Design.Serialization;
@@ -49,14 +50,14 @@ namespace QuaraNo.Cms.Html
             // The action's attribute is checked before the controller's, and both must pass. A
             // missing attribute at either level counts as allowed, and only the first attribute
             // found at each level is checked.
-            if (attribute != null && attribute.IsAuthorized(context) != AuthorizationCheck.OK)
+            if (attribute != null && attribute.IsAuthorized(context) is not (AuthorizationValidation.Ok or AuthorizationValidation.AllowEveryone))
                 return false;
 
             // Get class level attribute
             attribute = typeof(T).GetTypeInfo().GetCustomAttributes<AuthorizationRequiredAttribute>().FirstOrDefault();
             // The controller-level attribute comes from T, not from the method's declaring type,
             // so an action inherited from a base controller is checked against the derived class.
-            if (attribute != null && attribute.IsAuthorized(context) != AuthorizationCheck.OK)
+            if (attribute != null && attribute.IsAuthorized(context) is not (AuthorizationValidation.Ok or AuthorizationValidation.AllowEveryone))
                 return false;
 
             return true;

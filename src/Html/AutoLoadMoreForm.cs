@@ -1,3 +1,8 @@
+using System.Text;
+using Microsoft.AspNetCore.Html;
+using Microsoft.AspNetCore.Mvc.Razor;
+using Microsoft.AspNetCore.Mvc.Rendering;
+
 namespace QuaraNo.Cms.Html;
 
 /// <summary>

@@ -44,6 +44,12 @@ namespace QuaraNo.Cms.Html
         [ClientMessage(eClientValidationMessages.Date)]
         public string date { get; set; }
 
+        [ClientMessage(eClientValidationMessages.Time)]
+        public string time { get; set; }
+
+        [ClientMessage(eClientValidationMessages.Currency)]
+        public string currency { get; set; }
+
         [ClientMessage(eClientValidationMessages.PostcodeNL)]
         public string postcodeNl { get; set; }
 

@@ -84,7 +84,7 @@ namespace QuaraNo.Cms.Html
         /// caller attributes override both, and only after that are the collected values written
         /// into attr.
         /// </summary>
-        public virtual HtmlString CreateElement<TModel, TProperty>(IHtmlHelper<TModel> htmlHelper, HtmlElement element, Expression<Func<TModel, TProperty>> expression, IDictionary<string, object> htmlAttributes, string htmlContent)
+        public virtual HtmlString CreateElement<TModel, TProperty>(IHtmlHelper<TModel> htmlHelper, HtmlElement element, Expression<Func<TModel, TProperty>> expression, IDictionary<string, object> htmlAttributes = null, string htmlContent = null)
         {
             var closedTag = false;
             var innerTag = false;
@@ -209,7 +209,7 @@ namespace QuaraNo.Cms.Html
                     var targetType = modelValue.Metadata.ModelType.NormalizeFieldType();
 
                     // Enums get a length limit only and skip the numeric type checks below.
-                    if (targetType.IsEnum())
+                    if (targetType.IsEnum)
                     {
                         maxLength = expression.MaxLengthFromAttributes();
                         break;
@@ -521,23 +521,23 @@ namespace QuaraNo.Cms.Html
         {
             switch (validationType)
             {
-                case HtmlElementValidation.postcodeNL: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.PostcodeNL); break;
-                case HtmlElementValidation.email: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Email); break;
-                case HtmlElementValidation.phone: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Phone); break;
-                case HtmlElementValidation.regexMatch: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.RegexMatch); break;
-                case HtmlElementValidation.url: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Url); break;
+                case HtmlElementValidation.postcodeNL: htmlHelper.RegisterValidationMessage(eClientValidationMessages.PostcodeNL); break;
+                case HtmlElementValidation.email: htmlHelper.RegisterValidationMessage(eClientValidationMessages.Email); break;
+                case HtmlElementValidation.phone: htmlHelper.RegisterValidationMessage(eClientValidationMessages.Phone); break;
+                case HtmlElementValidation.regexMatch: htmlHelper.RegisterValidationMessage(eClientValidationMessages.RegexMatch); break;
+                case HtmlElementValidation.url: htmlHelper.RegisterValidationMessage(eClientValidationMessages.Url); break;
                 case HtmlElementValidation.Decimal:
                     {
-                        htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Decimal);
-                        htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.DecimalGrouping);
-                        htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.DecimalUnexpected);
-                        htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.DecimalBeforeNegative);
-                        htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.DecimalDecimalPlacement);
+                        htmlHelper.RegisterValidationMessage(eClientValidationMessages.Decimal);
+                        htmlHelper.RegisterValidationMessage(eClientValidationMessages.DecimalGrouping);
+                        htmlHelper.RegisterValidationMessage(eClientValidationMessages.DecimalUnexpected);
+                        htmlHelper.RegisterValidationMessage(eClientValidationMessages.DecimalBeforeNegative);
+                        htmlHelper.RegisterValidationMessage(eClientValidationMessages.DecimalDecimalPlacement);
                         break;
                     }
-                case HtmlElementValidation.integer: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Integer); break;
-                case HtmlElementValidation.date: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Date); break;
-                case HtmlElementValidation.time: htmlHelper.RegisterValidationMessage(QuaraNo.Common.Localization.eClientValidationMessages.Time); break;
+                case HtmlElementValidation.integer: htmlHelper.RegisterValidationMessage(eClientValidationMessages.Integer); break;
+                case HtmlElementValidation.date: htmlHelper.RegisterValidationMessage(eClientValidationMessages.Date); break;
+                case HtmlElementValidation.time: htmlHelper.RegisterValidationMessage(eClientValidationMessages.Time); break;
             }
         }
 

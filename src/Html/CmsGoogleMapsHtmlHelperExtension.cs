@@ -77,7 +77,7 @@ namespace QuaraNo.Cms.Html
 
             // The map script is requested on every call, so the page loads it whenever a map is
             // rendered.
-            htmlHelper.RequiresScript(QuaraNo.Common.Localization.eClientScript.AppGoogleMaps);
+            htmlHelper.RequiresScript(eClientScript.AppGoogleMaps);
 
             var modelExpression = htmlHelper.GetService<ModelExpressionProvider>();
 

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using QuaraNo.Cms;
 using QuaraNo.Cms.Html;
 using QuaraNo.Cms.Models;
-using QuaraNo.Cms.Taxonomy;
 using QuaraNo.Common;
 using QuaraNo.Common.Html;
 using QuaraNo.Common.Context;

@@ -16,7 +16,7 @@ public interface ICmsElementService
     /// <summary>
     /// Renders the chosen element for the property, with extra html attributes and inner content.
     /// </summary>
-    HtmlString CreateElement<TModel, TProperty>(IHtmlHelper<TModel> htmlHelper, HtmlElement element, Expression<Func<TModel, TProperty>> expression, IDictionary<string, object> htmlAttributes, string htmlContent);
+    HtmlString CreateElement<TModel, TProperty>(IHtmlHelper<TModel> htmlHelper, HtmlElement element, Expression<Func<TModel, TProperty>> expression, IDictionary<string, object> htmlAttributes = null, string htmlContent = null);
     HtmlString LabelHelper<TModel, TValue>(IHtmlHelper<TModel> htmlHelper, Expression<Func<TModel, TValue>> expression, string id, bool? generatedId, bool? required);
     /// <summary>
     /// Same as the overload above, with a CSS class added to the label.

@@ -3,6 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Html
@@ -42,6 +43,20 @@ namespace QuaraNo.Cms.Html
                 }
             }
             return maxLength;
+        }
+
+        /// <summary>
+        /// The member's display name as MVC metadata (and so the CMS localization) gives it; null when none is set.
+        /// </summary>
+        public static string GetDisplayName(this MemberExpression expression, IServiceProvider services)
+        {
+            var provider = (IModelMetadataProvider)services.GetService(typeof(IModelMetadataProvider));
+            return expression.Member is PropertyInfo p ? provider?.GetMetadataForProperty(p.DeclaringType, p.Name)?.DisplayName : null;
+        }
+
+        public static PropertyInfo GetProperty<TModel, TProperty>(this Expression<Func<TModel, TProperty>> expression)
+        {
+            return (expression.Body as MemberExpression)?.Member as PropertyInfo;
         }
     }
 }

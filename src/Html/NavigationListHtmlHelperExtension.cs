@@ -62,7 +62,7 @@ namespace QuaraNo.Cms.Html {
 		public static HtmlString NavigationList(this IHtmlHelper htmlHelper, List<SiteNode> nodes, int depth, SiteNode selected, object htmlAttributes) {
 			// A placeholder root holds the given list so the recursive renderer can treat it as
 			// one node's children.
-			FakeSiteNode rootNode = new FakeSiteNode() { Children = nodes };
+			DummySiteNode rootNode = new DummySiteNode() { Children = nodes };
 			return new HtmlString( NavigationListRecursive(htmlHelper.UrlHelper(), rootNode, depth, selected, 0, htmlHelper.RequestContext(), HtmlHelper.AnonymousObjectToHtmlAttributes(htmlAttributes), null, null));
 		}
 
@@ -87,9 +87,9 @@ namespace QuaraNo.Cms.Html {
 
 
 		public static string H2NavigationListRecursive(SiteNode node, int maxDepth, SiteNode selected, int depth, CmsRequestContext requestContext, IDictionary<string, object> htmlAttributes, NavigationListOptions? options, IUrlHelper urlHelper) {
-			// LinkNewWindow is a flag, so it is tested with a bitwise AND against the combined
+			// AbsolutePathToTargetNew is a flag, so it is tested with a bitwise AND against the combined
 			// options.
-			bool openInNewWindow = options != null && (options.Value & NavigationListOptions.LinkNewWindow) > 0;
+			bool openInNewWindow = options != null && (options.Value & NavigationListOptions.AbsolutePathToTargetNew) > 0;
 			if (node == null || node.Children == null) {
 				return string.Empty;
 			}
@@ -129,7 +129,7 @@ namespace QuaraNo.Cms.Html {
 							// The dictionary is reused across children and must be cleared before
 							// each link.
 							attributes.Clear();
-							var action = child.Action(urlHelper);
+							var action = urlHelper.Action(child);
 							attributes.Add("href", action);
 							// Only links not starting with "/" (outside the site) open in a new
 							// window; rel is set to noopener for them.

@@ -252,6 +252,6 @@ public static class RequestHelperExtensions
 
 		CmsSettingsHelper cmsSettings = CmsApplicationInfo.Instance.CmsSettings;
 		// The avatar size is passed as both width and height.
-		return fileInfo.Thumbnail(QuaraNo.Common.Imaging.ThumbnailScaling.Outbound, (uint)cmsSettings.DefaultAvatarSize, (uint)cmsSettings.DefaultAvatarSize);
+		return fileInfo.Thumbnail(QuaraNo.Common.Imaging.ThumbnailScaling.Outbound, (int)cmsSettings.DefaultAvatarSize, (int)cmsSettings.DefaultAvatarSize);
 	}
 }

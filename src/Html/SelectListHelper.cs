@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using QuaraNo.Cms.Backend.Pages.LanguageBackendPage;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Common;
 using QuaraNo.Common.Extensions;
@@ -159,6 +158,26 @@ public partial class SelectListHelper
     public List<SelectListItemExtended> FromCollection<T>(List<T> collection, iEntityField valueField, iEntityField textField, bool addEmpty) where T : iEntity
     {
         return this.FromCollection(collection, valueField, textField, addEmpty, (DataObjectDelegate<T>)null);
+    }
+
+    /// <summary>
+    /// Value and text are read from the entity fields; dataObject, when given, fills DataProperty, and DataRecord keeps
+    /// the entity.
+    /// </summary>
+    public List<SelectListItemExtended> FromCollection<T>(List<T> collection, iEntityField valueField, iEntityField textField, bool addEmpty, DataObjectDelegate<T> dataObject) where T : iEntity
+    {
+        var listItems = new List<SelectListItemExtended>();
+        if (addEmpty) listItems.Add(new SelectListItemExtended());
+        if (collection != null)
+            foreach (T item in collection)
+                listItems.Add(new SelectListItemExtended
+                {
+                    Value = (item as EntityBase)?[valueField].AsString(),
+                    Text = (item as EntityBase)?[textField].AsString(),
+                    DataProperty = dataObject?.Invoke(item),
+                    DataRecord = item
+                });
+        return listItems;
     }
 
     public delegate object DataObjectDelegate<in T>(T collectionItem);

@@ -24,6 +24,7 @@ namespace QuaraNo.Cms.Html
             { eClientValidationMessages.PasswordRequirementsNotMet, () => "ErrorPasswordValidationRequirementsNotMet" },
             { eClientValidationMessages.Url, () => "validation_url_invalid" },
             { eClientValidationMessages.Date, () => "validation_date_invalid" },
+            { eClientValidationMessages.Time, () => "validation_time_invalid" },
             { eClientValidationMessages.PostcodeNL, () => "validation-postcodenl-invalid" },
             { eClientValidationMessages.RegexMatch, () => "validation-regex-match-invalid" },
             { eClientValidationMessages.UnknownError, () => "UnknownError" },

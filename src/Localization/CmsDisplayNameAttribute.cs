@@ -7,7 +7,7 @@ namespace QuaraNo.Cms.Localization
     /// </summary>
     /// <seealso cref="QuaraNo.Common.Localization.CommonDisplayNameAttribute" />
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-    public class CmsDisplayNameAttribute : Common.Localization.CommonDisplayNameAttribute
+    public class CmsDisplayNameAttribute : global::QuaraNo.Common.Localization.CommonDisplayNameAttribute
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="CmsDisplayNameAttribute"/> class.

@@ -225,6 +225,7 @@ namespace QuaraNo.Cms.Logging
                     // final entry before the save.
                     OnBeforeSave?.Invoke(newLogMsg);
                     ProviderResult saveResult = entityHelper.Save(newLogMsg);
+                    result = saveResult.OK;
                     // A failed save goes to the framework logger and is not thrown to the caller.
                     if (!saveResult.OK) {
                         Logger?.LogError("Failed to log message: {ProviderResultError}\\nMessage: {Msg}", saveResult.Error, msg);

@@ -60,7 +60,7 @@ namespace QuaraNo.Cms.MarkdownParser
         public virtual string ToHtml(string markdownText, MarkdigHelperContext context)
         {
             MarkdownPipeline pipeline = CreateMarkdownPipeline();
-            MarkdownDocument document = Markdown.Parse(PrependMailto(markdownText.AsSpan()), pipeline);
+            MarkdownDocument document = Markdig.Markdown.Parse(PrependMailto(markdownText.AsSpan()), pipeline);
 
             // Parse link labels
             DescendantsRecursive<LinkInline>(document, (LinkInline? link) =>
@@ -81,7 +81,7 @@ namespace QuaraNo.Cms.MarkdownParser
             // Bind cms context
             DescendantsRecursive<CmsMarkdigBlockContext>(document, (CmsMarkdigBlockContext block) => { block.CmsContext = context; });
 
-            return Markdown.ToHtml(document, pipeline);
+            return Markdig.Markdown.ToHtml(document, pipeline);
         }
 
         protected virtual void DescendantsRecursive<T>(MarkdownObject parent, Action<T> action)

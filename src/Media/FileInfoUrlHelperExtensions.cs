@@ -9,7 +9,6 @@ using QuaraNo.Common.Imaging;
 using QuaraNo.Common.Mimetypes;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
-using QuaraNo.Cms.Media.Events;
 
 namespace QuaraNo.Cms.Media;
 

@@ -99,9 +99,7 @@ namespace QuaraNo.Cms.Mimetype
 
             var filetype = overrideFileType ?? file.MimeType();
 
-            // The detected type is not passed on; the helper receives only overrideFileType, which
-            // may be null.
-            return MediaHelper.ResizeAndSaveAs(file, destination, overrideFileType, scaling, gravity, x, y);
+            return MediaHelper.ResizeAndSaveAs(file, destination, filetype, scaling, gravity, x, y);
         }
     }
 }

@@ -11,7 +11,6 @@ using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Localization;
 using QuaraNo.Cms.MonitorExecution;
 using QuaraNo.Cms.Nodes;
-using QuaraNo.Cms.Settings;
 using QuaraNo.Common;
 using QuaraNo.Common.Extensions.Attribute;
 using QuaraNo.Common.Extensions.Type;
@@ -160,7 +159,7 @@ namespace QuaraNo.Cms.Models
                 return new ValidationResult("Password is to short");
             }
 
-            if (passwordhelper.ValidatePasswordRequirements(password) != eValidationResult.Ok)
+            if (passwordhelper.ValidatePasswordRequirements(password) != PasswordValidation.OK)
             {
                 return new ValidationResult("Password doesn't meet requirements");
             }

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Text;
 using System.Text.Encodings.Web;
-using QuaraNo.Cms.Helpers;
 using QuaraNo.Cms.Html;
 using Microsoft.AspNetCore.Html;
 using QuaraNo.Cms.Entities;

@@ -15,12 +15,12 @@ namespace QuaraNo.Cms.Nodes
         {
             // Stored per request, so the service cache is read once per request and later calls
             // reuse the same list.
-            return requestContext.Storage<List<NodeViewEntity>>(new(() =>
+            return requestContext.Storage<List<NodeViewEntity>>(() =>
             {
                 EntityCollectionCache<NodeViewEntity> cache = requestContext.GetService<EntityCollectionCache<NodeViewEntity>>();
 
                 return cache.Collection;
-            }));
+            });
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Extensions.RequestContext;
 
-using QuaraNo.Cms.Extensions.UrlAnalyzer;
 
 namespace QuaraNo.Cms.Nodes
 {

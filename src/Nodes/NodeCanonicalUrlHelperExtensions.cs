@@ -68,9 +68,9 @@ namespace QuaraNo.Cms.Nodes
             if (dns == null)
                 dns = requestContext.DomainDns;
 
-            // Ssl is chosen only when Protocols equals DomainProtocols.Http. Everything else,
+            // Https is chosen only when Protocols equals DomainProtocols.HttpsOnly. Everything else,
             // including null, gives plain Http.
-            HttpProtocols httpProtocol = (domain.Protocols.HasValue && domain.Protocols == DomainProtocols.Http) ? HttpProtocols.Ssl : HttpProtocols.Http;
+            HttpProtocols httpProtocol = (domain.Protocols.HasValue && domain.Protocols == DomainProtocols.HttpsOnly) ? HttpProtocols.Https : HttpProtocols.Http;
             string hostname = dns.Dns;
 
             return requestContext.GetService<ICanonicalUrlService>().CanonicalUrl(httpProtocol, hostname, requestContext.RequestAlternativePort(), urlHelper.Content(relativePath));
@@ -107,7 +107,7 @@ namespace QuaraNo.Cms.Nodes
         {
             // UriBuilder treats -1 as no port, so 80, 443 and null all leave the port out of the
             // address.
-            UriBuilder builder = new UriBuilder(protocol == HttpProtocols.Ssl ? Uri.UriSchemeHttps : Uri.UriSchemeHttp, hostname, port == 80 ? -1 : (port == 443 ? -1 : port ?? -1), path);
+            UriBuilder builder = new UriBuilder(protocol == HttpProtocols.Https ? Uri.UriSchemeHttps : Uri.UriSchemeHttp, hostname, port == 80 ? -1 : (port == 443 ? -1 : port ?? -1), path);
 
             return builder.ToString();
         }

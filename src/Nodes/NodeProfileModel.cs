@@ -2,7 +2,6 @@ namespace QuaraNo.Cms.Nodes
 {
     using System.ComponentModel.DataAnnotations;
     using QuaraNo.Cms.Entities;
-    using QuaraNo.Cms.Entities.Constraints;
     using QuaraNo.Cms.Resources;
     using QuaraNo.Orm.Entities;
 

@@ -5,7 +5,6 @@ namespace QuaraNo.Cms.Nodes
     using Microsoft.AspNetCore.Mvc;
     using Microsoft.AspNetCore.Mvc.ModelBinding;
     using QuaraNo.Cms.Entities;
-    using QuaraNo.Cms.Entities.Constraints;
     using QuaraNo.Orm.Entities;
 
     public class SimpleDomainDnsModel

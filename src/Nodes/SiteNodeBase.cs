@@ -3,7 +3,6 @@ using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Extensions.RequestContext;
-using QuaraNo.Cms.Filters.Conditions;
 using QuaraNo.Orm;
 using QuaraNo.Orm.Entities;
 

@@ -8,7 +8,6 @@ namespace QuaraNo.Cms.Nodes
     using Microsoft.AspNetCore.Mvc.ViewFeatures;
     using Microsoft.Extensions.FileProviders;
     using Microsoft.Extensions.Options;
-    using QuaraNo.Cms.Common.Root;
     using QuaraNo.Cms.Entities;
     using QuaraNo.Common.Imaging;
     using QuaraNo.Common.Mimetypes;
@@ -260,13 +259,13 @@ namespace QuaraNo.Cms.Nodes
         {
             using EntityHelper eh = this.RequestContext.CreateEntityHelper();
 
-            return this.FindArticles(eh, this.Node, selection, page, null, null);
+            return FindArticles(eh, this.Node, selection, page, null, null);
         }
         public virtual List<ArticleModel> GetListArticles(ListArticleSelection selection, uint? page, uint? pagesize)
         {
             using EntityHelper eh = this.RequestContext.CreateEntityHelper();
 
-            return this.FindArticles(eh, this.Node, selection, page, pagesize, null);
+            return FindArticles(eh, this.Node, selection, page, pagesize, null);
         }
         public virtual List<ArticleModel> GetListArticles(ListArticleSelection selection, uint? page, uint? pagesize, TagEntity tag)
         {

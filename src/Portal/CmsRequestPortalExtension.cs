@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.Filters;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Html;
 using QuaraNo.Cms.Nodes;
-using QuaraNo.Cms.Extensions;
 using QuaraNo.Common;
 
 namespace QuaraNo.Cms.Portal

@@ -106,10 +106,10 @@ namespace QuaraNo.Cms.Requests
 		}
 
 		public static CultureInfo? SetRequestCultureFeature(this CmsRequestContext requestContext, CultureInfo? culture) {
-			var httpContext = requestContext.GetService<HttpContext>();
-			// The feature is replaced only when the HttpContext can be resolved; the culture is
-			// returned either way.
-			httpContext?.Features.Set<IRequestCultureFeature>(new RequestCultureFeature(new RequestCulture(culture), null));
+			var httpContext = (requestContext as CmsOnlineRequestContext)?.Context;
+			// The feature is replaced only for an online request and a known culture; the culture
+			// is returned either way.
+			if (culture != null) httpContext?.Features.Set<IRequestCultureFeature>(new RequestCultureFeature(new RequestCulture(culture), null));
 			return culture;
 		}
 

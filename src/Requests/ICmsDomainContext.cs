@@ -3,7 +3,6 @@ using Microsoft.Extensions.Primitives;
 using Microsoft.Net.Http.Headers;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Services;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Common.Localization;
 using QuaraNo.Common.Uri;

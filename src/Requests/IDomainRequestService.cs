@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Http;
+using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Common.Uri;

@@ -25,10 +25,7 @@ namespace QuaraNo.Cms.SchemaOrg
         public override string Type { get; set; } = "Organization";
     }
 
-    /// <summary>
-    /// Has no DataContract attribute, so which members get written depends on the serializer in
-    /// use.
-    /// </summary>
+    [DataContract]
     public class AggregationRating : StructuredMarkup
     {
         [DataMember(Name = "ratingValue")]
@@ -53,6 +50,7 @@ namespace QuaraNo.Cms.SchemaOrg
     {
     }
 
+    [DataContract]
     public class PostalAddress : StructuredMarkup
     {
         [DataMember(Name = "addressLocality")]

@@ -351,12 +351,14 @@ public class CmsEntitySession : ISessionContainer, ISessionImpersonatable
                             requestContext.SessionCookie<CmsSessionCookieModel>(null);
                         }
 
+                        // Saved without the request context, whose session is still being loaded,
+                        // so its id and random can serve as the restore key (sre).
                         requestContext.Storage(new SessionExpiredRestoreActivity
                         {
                             fkSession = sessionEntity.Id,
                             fkSessionAccount = sessionEntity.FkAccount,
                             Random = requestContext.Random().Int32(999999)
-                        });
+                        }).Save(entityHelper, null, null);
                         break;
 
                     default:
@@ -396,7 +398,7 @@ public class CmsEntitySession : ISessionContainer, ISessionImpersonatable
                 fkSession = sessionEntity.Id,
                 fkSessionAccount = sessionEntity.FkAccount,
                 Random = requestContext.Random().Int32(999999)
-            });
+            }).Save(entityHelper, null, null);
         }
         else
         {

@@ -1,6 +1,5 @@
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Services;
 using QuaraNo.Common.Encryption;
 using System.Text.Json;
 

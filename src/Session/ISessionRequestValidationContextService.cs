@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc.Filters;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Mvc.Htmx;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Cms.Session;
 

@@ -2,8 +2,6 @@ using System;
 using Microsoft.AspNetCore.Mvc.Filters;
 using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Extensions.DependencyInjection;
-using QuaraNo.Cms.Extensions.Logging;
 using QuaraNo.Cms.Extensions.RequestContext;
 using QuaraNo.Orm.Entities;
 

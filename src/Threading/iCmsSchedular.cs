@@ -1,7 +1,5 @@
 using System;
 using System.Data.Common;
-using QuaraNo.Cms.Mailing;
-using QuaraNo.Cms.MailingScheme;
 using QuaraNo.Common.Schedular;
 
 namespace QuaraNo.Cms.Threading;

@@ -23,7 +23,7 @@ public class MutationHandlerActivity : ActivityBase<MutationHandlerActivity>
 
         // Takes the most recently modified stream entry at 100 progress, meaning the last finished
         // run.
-        var streamEntity = entityHelper.FetchEntity<ActivityStreamEntity>(FkActivity == parent.Id & Progress == 100, orderBy: new(DateModified, Orm.OrderByDirection.Descending));
+        var streamEntity = entityHelper.FetchEntity<ActivityStreamEntity>(FkActivity == parent.Id & ActivityStreamFields.Progress == 100, orderBy: new(DateModified, Orm.OrderByDirection.Descending));
         if (streamEntity != null && streamEntity.IsExisting)
         {
             MutationHandlerActivity result;
@@ -49,8 +49,8 @@ public static class MutationHandlerActivityExtension
 
     public static void Delete(this MutationHandlerActivity activity)
     {
-        // Id 0 means never persisted, so there is nothing to delete.
-        if (activity.Id == 0)
+        // No id means never persisted, so there is nothing to delete.
+        if (activity.Id is null or 0)
         {
             return;
         }

@@ -1,8 +1,6 @@
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Extensions;
-using QuaraNo.Cms.Mailing;
-using QuaraNo.Cms.Orm;
 using QuaraNo.Orm.Definitions;
 using QuaraNo.Orm.Entities;
 using QuaraNo.Orm.Interfaces;

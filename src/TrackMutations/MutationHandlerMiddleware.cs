@@ -28,7 +28,7 @@ namespace QuaraNo.Cms.TrackMutations
 
             MutationTracker<MutationHandlerContainer> tracker,
             ApplicationLogging applicationLogging,
-            MutationHandlerRegisterDelegate? registerDelegate
+            MutationHandlerRegisterDelegate? registerDelegate = null
         )
         {
             _next = next;

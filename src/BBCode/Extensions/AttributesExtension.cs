@@ -10,7 +10,7 @@ public static class AttributesExtension {
         // If a key maps to the same attribute more than once, the last value read wins.
         foreach (var (index, value) in attributes) {
             
-            var att = Common.ConvertValue.To<HtmlAltTitleAttributes>(index);
+            var att = QuaraNo.Common.ConvertValue.To<HtmlAltTitleAttributes>(index);
             switch (att) {
                 case HtmlAltTitleAttributes.Alt: {
                     preferAlt = value;

@@ -23,9 +23,8 @@ public static class BBCodeParserExtension {
 
         // Step 2: Parse recursively
         var buffer = new StringBuilder();
-        // Output accumulates in buffer; the top level starts with no parent parameter string and
-        // zero for both positional arguments.
-        BBCodeProgressiveParser.Analyze(tagSet, context, spans, buffer, bbcodeString.AsSpan(), parentParameterString: null,0, 0);
+        // Output accumulates in buffer; the top level starts with no parent tag at index 0, level 0.
+        BBCodeProgressiveParser.Analyze(tagSet, context, spans, buffer, bbcodeString.AsSpan(), null, 0, 0, null, false, false);
 
         return buffer.ToString();
     }

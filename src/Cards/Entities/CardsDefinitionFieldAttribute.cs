@@ -1,5 +1,4 @@
 using System;
-using QuaraNo.Cms.Logging.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Cards.Entities

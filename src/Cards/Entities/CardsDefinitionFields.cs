@@ -1,6 +1,4 @@
 using System;
-using QuaraNo.Cms.Authorization.Entities;
-using QuaraNo.Cms.Login.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Cards.Entities

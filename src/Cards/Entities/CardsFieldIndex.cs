@@ -1,4 +1,3 @@
-using QuaraNo.Cms.Cms.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Cards.Entities

@@ -1,6 +1,4 @@
 using System;
-using QuaraNo.Cms.Account.Entities;
-using QuaraNo.Cms.Config.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Cards.Entities

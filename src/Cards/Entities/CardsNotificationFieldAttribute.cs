@@ -1,5 +1,4 @@
 using System;
-using QuaraNo.Cms.Cms.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Cards.Entities

@@ -1,5 +1,3 @@
-using QuaraNo.Cms.Cms.Entities;
-using QuaraNo.Cms.Config.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Cards.Entities

@@ -49,7 +49,7 @@ namespace QuaraNo.Cms.MarkdownParser.Gallery
 
         /// <summary>
         /// Only the first opening tag and the first closing tag after it are used; tag matching is
-        /// exact and case-sensitive.
+        /// case-insensitive, as the block parser's.
         /// </summary>
         public virtual string ExtractContentBetweenTags(string html, string tagName)
         {
@@ -58,7 +58,7 @@ namespace QuaraNo.Cms.MarkdownParser.Gallery
             string closeTag = "</" + tagName + ">";
 
             // Find the starting position of the content after the opening tag
-            int startPos = html.IndexOf(openTag);
+            int startPos = html.IndexOf(openTag, StringComparison.OrdinalIgnoreCase);
             if (startPos < 0)
                 return null; // Opening tag not found
 
@@ -67,7 +67,7 @@ namespace QuaraNo.Cms.MarkdownParser.Gallery
             startPos += tagName.Length + 2; // Skip past the length of the opening tag
 
             // Find the ending position of the content, just before the closing tag
-            int endPos = html.IndexOf(closeTag, startPos);
+            int endPos = html.IndexOf(closeTag, startPos, StringComparison.OrdinalIgnoreCase);
             if (endPos < 0)
                 return null; // Closing tag not found
 

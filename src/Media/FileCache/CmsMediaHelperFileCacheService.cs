@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using System.Linq.Expressions;
 using System.Text;
 using QuaraNo.Common.Threading;
@@ -5,7 +6,6 @@ using QuaraNo.Cms.Activities;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.MonitorExecution;
 using QuaraNo.Cms.ErrorHandling;
-using QuaraNo.Cms.WbException;
 using QuaraNo.Common.IO;
 
 namespace QuaraNo.Cms.Media.FileCache

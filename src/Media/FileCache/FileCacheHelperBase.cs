@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using LiteDB;
 using QuaraNo.Common.IO;
 using QuaraNo.Cms.Mimetype;

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Reflection;
+using Microsoft.Extensions.DependencyInjection;
 using QuaraNo.Cms;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;

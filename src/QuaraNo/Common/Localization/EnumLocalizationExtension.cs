@@ -16,7 +16,7 @@ public static class EnumLocalizationExtension
         var dict = new Dictionary<int, string>();
         foreach (Enum enumItem in Enum.GetValues(enumType))
         {
-            dict.Add(Convert.ToInt32(enumItem), enumItem.GetDisplayName(services));
+            dict.Add(System.Convert.ToInt32(enumItem), enumItem.GetDisplayName(services));
         }
         return dict;
     }

@@ -9,7 +9,7 @@ public class CmsRequiredAttribute : RequiredAttribute
     public CmsRequiredAttribute() : base()
     {
         ErrorMessageResourceType = typeof(CmsMessages);
-        ErrorMessageResourceName = nameof(CmsMessages.validation_required);
+        ErrorMessageResourceName = CmsMessages.ValidationRequired;
     }
 
     protected virtual IStringLocalizerFactory localizerFactory { get; set; }

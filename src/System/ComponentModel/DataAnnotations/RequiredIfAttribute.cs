@@ -14,7 +14,7 @@ public class RequiredIfAttribute : CmsRequiredAttribute
     public RequiredIfAttribute(string propertyName, object? requiredValue) : base()
     {
         ErrorMessageResourceType = typeof(CmsMessages);
-        ErrorMessageResourceName = nameof(CmsMessages.validation_required);
+        ErrorMessageResourceName = CmsMessages.ValidationRequired;
         PropertyName = propertyName;
         RequiredValue = requiredValue;
     }

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using QuaraNo.Cms;
 
 namespace Microsoft.AspNetCore.Mvc.Filters;

@@ -1,0 +1,10 @@
+// Stands in for the missing QuaraNo.Orm library (working replacement, LiteDB-backed).
+namespace QuaraNo.Orm.Linq { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Dao { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Filter { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.LiteDb.Extensions { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Configuration.EntityProvider { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Interfaces { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Interfaces.Indexers { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Events { internal static class NamespacePlaceholder { } }
+namespace QuaraNo.Orm.Definitions { internal static class NamespacePlaceholder { } }
