@@ -97,7 +97,21 @@ services
 .AddSingleton<ICmsViewDescriptorService, CmsViewDescriptorService>()
 .AddSingleton(typeof(ViewsDescriptionCache<>))
 .AddSingleton<CmsHtmlCacheContainer>()
-.AddSingleton<IProcessHelper,ProcessHelper>();
+.AddSingleton<IProcessHelper,ProcessHelper>()
+.AddSingleton<ICmsViewHelperDefaults, CmsViewHelperDefaults>()
+.AddSingleton<CmsViewHelperService>()
+.AddScoped<CmsViewHelper>(s => s.GetRequiredService<CmsViewHelperService>().CreateNewHelper(s))
+.AddSingleton<QuaraNo.Cms.Cookies.AcceptCookie.ICmsAcceptCookieService, QuaraNo.Cms.Cookies.AcceptCookie.CmsAcceptCookieService>()
+.AddScoped<QuaraNo.Cms.Cookies.AcceptCookie.CmsAcceptCookieModel>(s => s.GetRequiredService<QuaraNo.Cms.Cookies.AcceptCookie.ICmsAcceptCookieService>().GetCurrent(s.GetRequiredService<CmsRequestContext>()))
+.AddScoped<ClientValidationMessages>()
+.AddSingleton<CmsService>()
+.AddSingleton<CmsCachedIRouter>()
+.AddSingleton<SelectListHelper>()
+.AddSingleton<IGoogleAnalyticsScriptService,GoogleAnalyticsScriptService>()
+.AddSingleton<QuaraNo.Cms.Cards.CardSettings>()
+.AddSingleton<QuaraNo.Cms.Cards.CardHelper>()
+.AddScoped<CmsKnownScripts>()
+.AddTransient<ICmsNodeNavigationListRenderer,CmsNodeNavigationListRenderer>();
 ConfigureServiceLocalization(services);
 ConfigureServicesApplicationInfo(services);
 ConfigureServicesLocking(services);
@@ -192,6 +206,8 @@ public virtual void ConfigureServicesAddControllersOptions(IServiceCollection se
 public virtual void ConfigureServicesMvcOptions(IServiceCollection services,MvcOptions options) {
 options.EnableEndpointRouting=true;
 options.Filters.Add(typeof(CmsExceptionFilterAttribute));
+options.Filters.Add(new QuaraNo.Cms.Controllers.Attributes.CmsDomainAuthorizationAttribute());
+options.InputFormatters.Insert(0,new QuaraNo.Cms.Xml.RawXmlBodyInputFormatter());
 options.ModelMetadataDetailsProviders.Add(new CmsLocalizedDisplayMetadataProvider(services));
 }
 public virtual void ConfigureServicesEntityHelper(IServiceCollection services) {
@@ -332,6 +348,19 @@ MeasureDuration(startupLogger,"ConfigureStatics",() => ConfigureStatics(services
 MeasureDuration(startupLogger,"ConfigureServiceInstances",() => ConfigureServiceInstances(services));
 MeasureDuration(startupLogger,"ConfigureLogging",() => ConfigureLogging(app,env,loggerFactory));
 MeasureDuration(startupLogger,"ConfigureMaintenance",() => ConfigureMaintenance(services));
+// The request pipeline, in the order a request needs it.
+app.UseTestConnectionMiddleware();
+MeasureDuration(startupLogger,"ConfigureStaticFiles",() => ConfigureStaticFiles(app,env,loggerFactory));
+ConfigureRouting(app);
+ConfigureMiddlewareLocalization(app,env,loggerFactory);
+ConfigureCors(app);
+ConfigureWebsockets(app);
+app.UseRequestHelperMiddleware();
+app.UseMutationHandlerMiddleware(container => ConfigureMiddlewareMutationHandler(app,container));
+MeasureDuration(startupLogger,"ConfigureResolveICmsConfigureMiddleware",() => ConfigureResolveICmsConfigureMiddleware(app,env,loggerFactory));
+ConfigureBeforeEndpoints(app);
+app.UseEndpoints(endpoints => ConfigureEndpoints(app,endpoints));
+ConfigureRouteCache(app);
 MeasureDuration(startupLogger,"ConfigureResolveICmsConfigure",() => ConfigureResolveICmsConfigure(app,env,loggerFactory));
 }
 public virtual void ConfigureErrorHandling(IApplicationBuilder app) {
@@ -347,6 +376,16 @@ foreach(var resolveType in resolveTypes) {
 ((serviceProvider.GetService(resolveType) ?? Activator.CreateInstance(resolveType)) as ICmsConfigure
 )?.Configure(app,env,loggerFactory);
 }
+}
+}
+protected virtual void ConfigureResolveICmsConfigureMiddleware(IApplicationBuilder app,IWebHostEnvironment env,ILoggerFactory loggerFactory) {
+var serviceProvider=app.ApplicationServices;
+var logger=serviceProvider.GetService<ILogger<CmsStartupBase>>();
+foreach(var resolveType in TypeResolveHelper.ResolveAssignableFrom<ICmsConfigureMiddleware>()) {
+ResolveServiceType<ICmsConfigureMiddleware>(serviceProvider,logger,resolveType)?.ConfigureMiddleware(app,env,loggerFactory);
+}
+foreach(var resolveType in TypeResolveHelper.ResolveAssignableFrom<ICmsConfigureExtenders>()) {
+ResolveServiceType<ICmsConfigureExtenders>(serviceProvider,logger,resolveType)?.ConfigureExtenders(app,env,loggerFactory);
 }
 }
 public virtual void ConfigureInstantiateOnStartup(IServiceProvider serviceProvider) {
@@ -513,6 +552,9 @@ requestContext.GetService<IDownloadRequestHelper>().Cleanup();
 };
 cmsEvents.OnMaintenanceRun+=(requestContext) => {
 requestContext.GetService<CmsMediaHelperFileCacheService>().Maintenance(requestContext);
+};
+cmsEvents.OnMaintenanceRun+=(requestContext) => {
+requestContext.GetService<QuaraNo.Cms.Cards.CardHelper>().Cleanup(requestContext);
 };
 var resolveTypes=TypeResolveHelper.ResolveAssignableFrom<ICmsConfigureMaintenance>();
 // ResolveServiceType returns null on failure and logs the error, so one broken plug-in does not

@@ -92,13 +92,13 @@ namespace QuaraNo.Cms.BBCode
 
                 switch (afterLiPart.SegmentType)
                 {
-                    case ParserSegmentType.CustomParserBeginTag:
+                    case ParserSegmentType.Close: // [/list]
                         builder.Append($"<li>{liBuilder.ToString()}</li>");
                         endTagFound = true;
                         partIndex = afterLi;
                         break;
 
-                    case ParserSegmentType.CustomParserText:
+                    case ParserSegmentType.ListItemSibling: // next [*]
                         builder.Append($"<li>{liBuilder.ToString()}</li>");
                         partIndex = afterLi;
                         break;

@@ -79,7 +79,7 @@ namespace QuaraNo.Cms.Common
         /// Because of this default, Message always returns the key, even when a custom message is
         /// passed.
         /// </summary>
-        public override string LocalizationKey { get; set; } = "ErrorInvalidRequest";
+        public override string LocalizationKey { get; set; } = Resources.CmsMessages.ErrorInvalidRequest;
 
         public InvalidRequestException() : base(HttpStatusCodes.BadRequest) {}
         public InvalidRequestException(string msg) : base(HttpStatusCodes.BadRequest, msg) {}

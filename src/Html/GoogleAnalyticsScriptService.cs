@@ -2,6 +2,7 @@
 
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Requests;
+using QuaraNo.Cms.Cookies.AcceptCookie;
 using System.Text;
 
 namespace QuaraNo.Cms.Html;

@@ -6,7 +6,7 @@ namespace QuaraNo.Cms.Threading;
 /// <summary>
 /// Stops the scheduler and lists the schedule items of a given type.
 /// </summary>
-public interface iCmsSchedular
+public interface iCmsSchedular : ICmsInstantiateOnStartup
 {
     void Stop();
     /// <summary>

@@ -168,7 +168,7 @@ namespace QuaraNo.Cms.TrackMutations
                 {
                     FkInstance = CmsInstance.Id,
                     FkMutation = id,
-                    State = handled ? MutationHandledState.HandledSuccessfully : MutationHandledState.HandledWithErrors
+                    State = handled ? MutationHandledState.Handled : MutationHandledState.Error
                 }.Save(entityHelper);
             }
         }

@@ -27,6 +27,7 @@ public static class StringExtensions
 
     /// <summary>Trims and collapses inner whitespace to single spaces; null stays null.</summary>
     public static string Slim(this string value) => value == null ? null : _whitespace.Replace(value, " ").Trim();
+    public static string NormalizeResponse(this string value) => value?.Trim();
 
     /// <summary>The text up to the first line break.</summary>
     public static string FirstLine(this string value)

@@ -82,7 +82,7 @@ namespace QuaraNo.Cms.MarkdownParser.Gallery
             if(settings == null)
                 return null;
 
-            if (!context.fkNode.HasValue)
+            if (context?.fkNode == null)
                 return null; // Gallery can only be rendered within a node context
 
             // Files come from the node the page text belongs to, not from the gallery settings.
