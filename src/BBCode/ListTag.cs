@@ -53,6 +53,9 @@ namespace QuaraNo.Cms.BBCode
 
             Dictionary<string, string> listParameters = null;
             ListStyle? style = ListStyle.Unordered;
+            // [list=1] / [list=ordered]
+            if (Parameters == eBBTagParameters.Single)
+                style = ConvertValue.To<ListStyle?>(BBCodeStringExtension.SingleParameter(text, parts[partIndex], parts[partIndex + 1].Index - parts[partIndex].Index)) ?? style;
 
             if (!parameters.IsEmpty())
             {
