@@ -1,0 +1,35 @@
+using QuaraNo.Cms.TrackMutations;
+
+namespace QuaraNo.Cms.Tests.Host;
+
+/// <summary>Site plug-ins, found by type the way a site's own are; each notes that it ran.</summary>
+public class PluginCalls
+{
+    public static readonly System.Collections.Concurrent.ConcurrentDictionary<string, bool> Ran = new();
+}
+
+public class TestConfigureServices : ICmsConfigureServices
+{
+    public void ConfigureServices(IServiceCollection services) => services.AddSingleton<PluginCalls>();
+}
+
+public class TestConfigure : ICmsConfigure
+{
+    public void Configure(IApplicationBuilder app, IWebHostEnvironment env, ILoggerFactory loggerFactory) => PluginCalls.Ran[nameof(ICmsConfigure)] = true;
+}
+
+public class TestConfigureMaintenance : ICmsConfigureMaintenance
+{
+    public void ConfigureMaintenance(IServiceProvider serviceProvider) => PluginCalls.Ran[nameof(ICmsConfigureMaintenance)] = true;
+}
+
+public class TestConfigureMiddleware : ICmsConfigureMiddleware
+{
+    public void ConfigureMiddleware(IApplicationBuilder app, IWebHostEnvironment env, ILoggerFactory loggerFactory) =>
+        app.Use((context, next) => { context.Response.Headers["X-Plugin"] = "middleware"; return next(); });
+}
+
+public class TestConfigureMutationHandler : ICmsConfigureMiddlewareMutationHandler
+{
+    public void ConfigureMiddlewareMutationHandler(IApplicationBuilder app, MutationHandlerContainer container) => PluginCalls.Ran[nameof(ICmsConfigureMiddlewareMutationHandler)] = container != null;
+}

@@ -1,0 +1,73 @@
+using Microsoft.AspNetCore.Localization;
+using Microsoft.AspNetCore.Mvc;
+using QuaraNo.Cms.Common;
+using QuaraNo.Cms.Controllers;
+using QuaraNo.Cms.CSP;
+using QuaraNo.Cms.Download;
+using QuaraNo.Cms.Session;
+
+namespace QuaraNo.Cms.Tests.Host;
+
+[SessionCookieIdentifier(Key = "j8")]
+public class J8Model { public string Value { get; set; } }
+
+/// <summary>A site controller on the framework's base controller; the host tests call its actions.</summary>
+[Route("test/[action]")]
+public class HostTestController : CmsRequestContextControllerBase
+{
+    public HostTestController(CmsRequestContext requestContext) : base(requestContext) { }
+
+    public IActionResult Context() =>
+        Content($"{ReferenceEquals(RequestContext, HttpContext.RequestServices.GetService<CmsRequestContext>())}|{RequestContext.Domain != null}|{RequestContext.DomainDns != null}");
+
+    public IActionResult Culture() =>
+        Content($"{System.Globalization.CultureInfo.CurrentCulture.Name}|{HttpContext.Features.Get<IRequestCultureFeature>()?.RequestCulture.Culture.Name}");
+
+    public IActionResult SessionStart()
+    {
+        ((CmsEntitySession)RequestContext.Session).SetSession();
+        return Content(RequestContext.Session.SessionId.ToString());
+    }
+
+    public IActionResult CookieSet(string value) => Content(RequestContext.SessionCookie(new J8Model { Value = value })?.Value ?? "");
+    public IActionResult CookieGet() => Content(RequestContext.SessionCookie<J8Model>()?.Value ?? "");
+
+    public IActionResult Token() => Content(RequestContext.SessionRequestValidator());
+    [SessionRequestValidator]
+    public IActionResult Validated() => Content("ok");
+
+    [AuthorizationRequired]
+    public IActionResult Authorized() => Content("ok");
+
+    public IActionResult AcceptCookies()
+    {
+        RequestContext.GetService<QuaraNo.Cms.Cookies.AcceptCookie.ICmsAcceptCookieService>().SetAcceptCookiesCookie(RequestContext, true, true, false);
+        return Content("set");
+    }
+    public IActionResult CookieSettings()
+    {
+        var model = RequestContext.GetService<QuaraNo.Cms.Cookies.AcceptCookie.CmsAcceptCookieModel>();
+        return Content($"{model.Set}|{model.HasAcceptCookie}|{model.DisableAnalytics}");
+    }
+
+    public IActionResult Csp(bool strict)
+    {
+        if (strict) RequestContext.ContentSecurityPolicy().ScriptSrc.UnsafeEval = false;
+        HttpContext.SetCspHeader();
+        return Content("csp");
+    }
+
+    [AjaxRequest]
+    public IActionResult AjaxOnly() => Content("ajax");
+
+    public IActionResult Fails() => throw new PageNotFoundException();
+
+    public IActionResult Envelope() { var response = CreateResponse(); response.Data = "j30"; return Json(response); }
+
+    public IActionResult DownloadAdd()
+    {
+        var download = new MemoryStreamDownload(RequestContext.Session, "j45.txt", new MemoryStream("download"u8.ToArray()));
+        return Content(RequestContext.GetService<IDownloadRequestHelper>().Add(download).Key);
+    }
+    public IActionResult DownloadGet(string key) => DownloadHandler(RequestContext.GetService<IDownloadRequestHelper>().Peek(RequestContext, key));
+}
