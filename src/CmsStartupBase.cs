@@ -352,10 +352,10 @@ MeasureDuration(startupLogger,"ConfigureMaintenance",() => ConfigureMaintenance(
 app.UseTestConnectionMiddleware();
 MeasureDuration(startupLogger,"ConfigureStaticFiles",() => ConfigureStaticFiles(app,env,loggerFactory));
 ConfigureRouting(app);
+app.UseRequestHelperMiddleware();
 ConfigureMiddlewareLocalization(app,env,loggerFactory);
 ConfigureCors(app);
 ConfigureWebsockets(app);
-app.UseRequestHelperMiddleware();
 app.UseMutationHandlerMiddleware(container => ConfigureMiddlewareMutationHandler(app,container));
 MeasureDuration(startupLogger,"ConfigureResolveICmsConfigureMiddleware",() => ConfigureResolveICmsConfigureMiddleware(app,env,loggerFactory));
 ConfigureBeforeEndpoints(app);

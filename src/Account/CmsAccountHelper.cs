@@ -678,8 +678,8 @@ public class CmsAccountHelper
 
 	public virtual List<CmsAccountModel> SearchByNameAndEmail(EntityHelper entityHelper, IDomainEntity? domain, string? search)
 	{
-		// Each word of the search must match the name with OR between words. The whole string must
-		// also match an e-mail. The two groups are ANDed.
+		// A match of any word of the search on the name, or of the whole string on an e-mail, is
+		// enough.
 		List<string>? parts = !string.IsNullOrEmpty(search) ? search.SplitInWords() : null;
 
 		EntityProjector<CmsAccountModel> projector = EntityProjector<CmsAccountModel>.CreateFromModel();
@@ -701,13 +701,9 @@ public class CmsAccountHelper
 
 				cond.AddWithOr(AccountFields.Name % ("%" + p + "%"));
 			}
-			query.AddCondition(cond);
-		}
-
-		if (!string.IsNullOrEmpty(search))
-		{
 			// Only verified secondary addresses match, as in the e-mail lookups.
-			query.AddCondition(AccountFields.Email % ("%" + search + "%") | AccountEmailFields.Email % ("%" + search + "%") & AccountEmailFields.VerifiedOn != null);
+			cond.AddWithOr(AccountFields.Email % ("%" + search + "%") | AccountEmailFields.Email % ("%" + search + "%") & AccountEmailFields.VerifiedOn != null);
+			query.AddCondition(cond);
 		}
 
 		if (domain != null)

@@ -236,9 +236,8 @@ public partial class SelectListHelper
             Value = node.Id.To<string>()
         });
 
-        // The list always holds at least the node just added, so this check always passes and
-        // children always recurse.
-        if (list.Count > 0)
+        // A leaf node has no Children list.
+        if (node.Children != null)
             foreach (SiteNode item in node.Children)
                 AddNodeToList(list, item, identing + 1);
     }

@@ -182,8 +182,8 @@ namespace QuaraNo.Cms.MarkdownParser
                         lastIndex = group.Index;
                     }
 
-                    ReadOnlySpan<char> substring = markdown[Math.Max(0, group.Index - prevChar.Length)..];
-                    if (!substring.StartsWith(prevChar.AsSpan(), StringComparison.InvariantCultureIgnoreCase))
+                    // Addresses already in <…>, after "mailto:" or as a link's text stay as they are.
+                    if (group.Index == 0 || "<:[".IndexOf(markdown[group.Index - 1]) < 0)
                         result.Append(prevChar + group.Value + ">");
                     else
                         result.Append(group.Value);

@@ -172,10 +172,11 @@ public static class SiteNodeUrlHelperExtensions
         // do not prepend or allow any changes to path
         if (!string.IsNullOrEmpty(node.Url))
         {
-            // A bare "~" is returned as is; prepending would turn it into "~/~".
+            // A bare "~" is the site root; prepending would turn it into "~/~", and Content("~")
+            // gives an empty link without a path base.
             if (node.Url == "~")
             {
-                return "~";
+                return "~/";
             }
 
             return PrependTilde(node.Url);
@@ -223,7 +224,7 @@ public static class SiteNodeUrlHelperExtensions
         {
             if (article.Url == "~")
             {
-                return "~";
+                return "~/";
             }
 
             // Articles follow the same rules as nodes except the controller and action step, which

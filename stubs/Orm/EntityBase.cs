@@ -14,7 +14,7 @@ namespace QuaraNo.Orm.Entities
         bool _new = true;
 
         protected EntityBase(iMetaDataTable table) { Table = (MetaTable)table; Values = new object[Table.Cols.Count]; Assigned = new bool[Values.Length]; }
-        public iMetaDataTable MetaDataTable => Table;
+        [Newtonsoft.Json.JsonIgnore] public iMetaDataTable MetaDataTable => Table;
 
         EntityField Col(iEntityField field) => field?.Field is EntityField f && f.Table == Table ? f : null;
 

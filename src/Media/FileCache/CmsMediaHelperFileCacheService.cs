@@ -123,9 +123,7 @@ namespace QuaraNo.Cms.Media.FileCache
                 HashSet<string> skippedPath = new HashSet<string>();
                 uint deleted = 0;
 
-                // Only entries with no Created value are visited. Entries inserted through
-                // GetCachedNode always get a Created value, so they are never cleaned here.
-                foreach (var node in _collection.Find(c => c.Created == null))
+                foreach (var node in _collection.FindAll())
                 {
                     if (string.IsNullOrEmpty(node.Fullpath))
                     {
@@ -150,8 +148,8 @@ namespace QuaraNo.Cms.Media.FileCache
                             // created before yesterday's midnight is deleted.
                             DateTime ageTime = DateTime.Now.Date.AddDays(-1 * cleanupModel.TTL);
 
-                            // Created is always null at this point, so the age check uses the
-                            // file's creation time.
+                            // The age counts from when the file was indexed, else from its
+                            // creation time.
                             if ((node.Created ?? file.CreationTime) < ageTime)
                             {
                                 try

@@ -1,4 +1,7 @@
 using Microsoft.AspNetCore.TestHost;
+using QuaraNo.Cms.Common;
+using QuaraNo.Cms.Entities;
+using QuaraNo.Orm.Entities;
 using Xunit;
 
 namespace QuaraNo.Cms.Tests.Host;
@@ -28,6 +31,24 @@ public class HostFixture : IDisposable
     }
 
     public T Get<T>() => App.Services.GetRequiredService<T>();
+
+    DomainEntity _domain;
+    /// <summary>The site's domain with its DNS entry for localhost, saved once as a site keeps it (the tests before run on the mock-up).</summary>
+    public DomainEntity SiteDomain()
+    {
+        lock (this)
+        {
+            if (_domain != null) return _domain;
+            using var entityHelper = EntityHelper.Create();
+            var domain = new DomainEntity { Name = "localhost", Role = DomainRole.Hosted, DateCreated = DateTime.Now };
+            domain.Save(entityHelper);
+            var dns = new DomainDnsEntity { FkDomain = domain.Id, Dns = "localhost", DateCreated = DateTime.Now };
+            dns.Save(entityHelper);
+            domain.FkDefaultDns = dns.Id;
+            domain.Save(entityHelper);
+            return _domain = domain;
+        }
+    }
     public HttpClient Client() => App.GetTestClient();
 
     public void Dispose()

@@ -31,5 +31,28 @@ public class TestConfigureMiddleware : ICmsConfigureMiddleware
 
 public class TestConfigureMutationHandler : ICmsConfigureMiddlewareMutationHandler
 {
-    public void ConfigureMiddlewareMutationHandler(IApplicationBuilder app, MutationHandlerContainer container) => PluginCalls.Ran[nameof(ICmsConfigureMiddlewareMutationHandler)] = container != null;
+    public void ConfigureMiddlewareMutationHandler(IApplicationBuilder app, MutationHandlerContainer container)
+    {
+        PluginCalls.Ran[nameof(ICmsConfigureMiddlewareMutationHandler)] = container != null;
+        container.Register(J47MutationHandler.Instance = ActivatorUtilities.CreateInstance<J47MutationHandler>(app.ApplicationServices));
+    }
+}
+
+/// <summary>A site's mutation handler (an indexer): notes the mutations of its own source that the background tracker hands it.</summary>
+public class J47MutationHandler(MutationLoggerHelper loggerHelper, IServiceScopeFactory scopes) : DefaultMutationHandlerBase(loggerHelper, scopes)
+{
+    public static J47MutationHandler Instance;
+    public readonly System.Collections.Concurrent.ConcurrentBag<uint> Handled = new();
+
+    public override bool HandleMutation(CmsRequestContext requestContext, TrackMutationModel mutation)
+    {
+        if (mutation.FkSource != FkSource) return false;
+        Handled.Add(mutation.FkMutation.Value);
+        return true;
+    }
+}
+
+public class TestConfigureViewHelper : ICmsConfigureViewHelper
+{
+    public void ConfigureViewHelper(CmsRequestContext requestContext, CmsViewHelper viewHelper) => viewHelper.Favicon = "~/site.ico";
 }

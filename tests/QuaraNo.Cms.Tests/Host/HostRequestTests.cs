@@ -1,4 +1,9 @@
 using System.Net;
+using QuaraNo.Cms.Common;
+using QuaraNo.Cms.Common.Maintenance;
+using QuaraNo.Cms.Entities;
+using QuaraNo.Cms.Requests;
+using QuaraNo.Orm.Entities;
 using Xunit;
 
 namespace QuaraNo.Cms.Tests.Host;
@@ -36,6 +41,29 @@ public class HostRequestTests(HostFixture host)
         Assert.Equal(parts[0], parts[1]);
     }
 
+    // J7: Visitor session: the session row made in one request is found through its cookie in the next ones, where a value
+    // pushed is pulled again; the maintenance clean-up of old sessions removes the row and so ends the session
+    [Fact]
+    public async Task KeepsTheVisitorSession()
+    {
+        var start = await Send("/test/sessionstart");
+        var id = uint.Parse(await start.Content.ReadAsStringAsync());
+        var cookies = Cookies(start);
+        await Send("/test/push?value=j7", cookies);
+        Assert.Equal("j7", await (await Send("/test/pull", cookies)).Content.ReadAsStringAsync());
+
+        using (var entityHelper = EntityHelper.Create())
+        {
+            var row = entityHelper.FetchEntity<SessionEntity>(SessionFields.Id == id);
+            row.DateModified = DateTime.Now.AddDays(-host.Get<MaintenanceSettings>().DaysCleanupSessions - 1);
+            row.Save(entityHelper);
+        }
+        using (var scope = host.App.Services.CreateScope())
+        using (var background = scope.CreateLocalRequestSystemAccountContext())
+            host.Get<ISessionProvider>().CleanupSessions(background);
+        Assert.Equal("none", await (await Send("/test/pull", cookies)).Content.ReadAsStringAsync());
+    }
+
     // J8: A model kept in an encrypted cookie is read back from that cookie
     [Fact]
     public async Task KeepsAModelInACookie()
@@ -43,6 +71,49 @@ public class HostRequestTests(HostFixture host)
         var set = await Send("/test/cookieset?value=j8");
         Assert.DoesNotContain("j8", Cookies(set).Split('=', 2)[1]);
         Assert.Equal("j8", await (await Send("/test/cookieget", Cookies(set))).Content.ReadAsStringAsync());
+    }
+
+    // J17: View helper and assets: a view asks for a known script (with the one it rests on), a module and the site's view-helper
+    // plug-in value; the page renders them as tags with the runtime hash
+    [Fact]
+    public async Task RendersTheAssetsOfAView()
+    {
+        var views = Directory.CreateDirectory(Path.Combine(host.Root, "Views", "HostTest")).FullName;
+        File.WriteAllText(Path.Combine(views, "Assets.cshtml"), """
+            @using QuaraNo.Cms.Html
+            @inject QuaraNo.Cms.CmsViewHelper ViewHelper
+            @{ Html.RequiresScript(QuaraNo.Cms.eClientScript.LitePicker); Html.RegisterModule("~/js/site.mjs"); }
+            <link rel="icon" href="@Url.Content(ViewHelper.Favicon)" />
+            @Html.RenderStyleSheet(ViewHelper.RequestContext, Url)
+            @Html.RenderScripts()
+            @Html.RenderModules()
+            """);
+        var page = await host.Client().GetStringAsync("/test/assets");
+        var v = "?v=" + host.Get<CmsApplicationInfo>().RuntimeHash;
+        Assert.Contains("href=\"/site.ico\"", page);
+        Assert.Contains($"<link type=\"text/css\" rel=\"stylesheet\" href=\"/lib/litepicker/litepicker.css{v}\" />", page);
+        Assert.Contains($"<script type=\"text/javascript\" src=\"/lib/dayjs/dayjs.min.js{v}\"></script>\n<script type=\"text/javascript\" src=\"/lib/litepicker/litepicker.js{v}\"></script>", page);
+        Assert.Contains($"<script type=\"module\" src=\"/js/site.mjs{v}\"></script>", page);
+    }
+
+    // J41: Public cache-busting copies: a private media file gets a public copy served from the cache path, and a changed file
+    // gets a new address
+    [Fact]
+    public async Task ServesPublicCopiesOfMedia()
+    {
+        var file = Path.Combine(Directory.CreateDirectory(host.Get<CmsApplicationInfo>().MediaPath).FullName, "j41.txt");
+        async Task<string> Publish(string text, DateTime written)
+        {
+            File.WriteAllText(file, text);
+            File.SetLastWriteTime(file, written);
+            return await host.Client().GetStringAsync("/test/copy?name=j41.txt");
+        }
+        var first = await Publish("first", new DateTime(2024, 1, 1, 10, 0, 0));
+        var second = await Publish("second", new DateTime(2024, 1, 2, 10, 0, 0));
+        Assert.StartsWith("/cache/", first);
+        Assert.NotEqual(first, second);
+        Assert.Equal("first", await host.Client().GetStringAsync(first));
+        Assert.Equal("second", await host.Client().GetStringAsync(second));
     }
 
     // J9: Request token: [SessionRequestValidator] passes with a token from the same session and refuses a call without one

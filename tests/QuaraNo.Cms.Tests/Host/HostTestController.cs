@@ -4,6 +4,7 @@ using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
 using QuaraNo.Cms.CSP;
 using QuaraNo.Cms.Download;
+using QuaraNo.Cms.Mimetype;
 using QuaraNo.Cms.Session;
 
 namespace QuaraNo.Cms.Tests.Host;
@@ -27,6 +28,20 @@ public class HostTestController : CmsRequestContextControllerBase
     {
         ((CmsEntitySession)RequestContext.Session).SetSession();
         return Content(RequestContext.Session.SessionId.ToString());
+    }
+
+    public IActionResult Push(string value) { RequestContext.Session.Push("j7", value); return Content("pushed"); }
+    public IActionResult Pull() => Content(RequestContext.Session.HasSession() ? RequestContext.Session.Pull("j7") : "none");
+
+    public IActionResult Assets() => View();
+
+    public IActionResult Copy(string name) => Content(Url.Content(new FileInfo(Path.Combine(RequestContext.ApplicationInfo().MediaPath, name)).CreateCopy()));
+
+    public IActionResult Mutate(uint id)
+    {
+        using var entityHelper = QuaraNo.Orm.Entities.EntityHelper.Create();
+        J47MutationHandler.Instance.AddMutation(RequestContext, entityHelper, id, QuaraNo.Cms.Entities.TypeOfMutation.Update);
+        return Content("logged");
     }
 
     public IActionResult CookieSet(string value) => Content(RequestContext.SessionCookie(new J8Model { Value = value })?.Value ?? "");

@@ -115,7 +115,8 @@ namespace QuaraNo.Cms.BBCode.TagSets.CmsTagset
                 MediaHelper media = RequestContext?.MediaHelper();
                 if (media != null)
                 {
-                    return ResolveUrl(new FileInfo(media.VirtualPath(me)));
+                    // Media files are kept private (MediaSettingsHelper.KeepMediaFilesPrivate), so the URL is that of a public copy.
+                    return ResolveUrl(media.CreateCopy(media.FileInfo(me)));
                 }
             }
             return null;
