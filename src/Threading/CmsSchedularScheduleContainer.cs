@@ -32,7 +32,7 @@ public class CmsSchedularScheduleContainer : SchedularContainer
 
         var query = new Query()
             .SetTable(CmsSchedularFields.Table)
-            .AddJoin(Relations.SchedularLimit)
+            .AddJoin(Relations.SchedularLimit, JoinType.Left)
             .AddCondition(Inactive == null | Inactive == false)
             .AddGroupingAndFields(fields);
 

@@ -40,7 +40,6 @@ public class HostBackgroundTests(HostFixture host)
         oldLog.Save(entityHelper);
         var schedule = new CmsSchedularEntity { Objecttype = typeof(MaintenanceService).FullName, FkDomain = domain.Id, Term = SchedularTerm.Day, Quantity = 1, DateCreated = DateTime.Now, DateModified = DateTime.Now };
         schedule.Save(entityHelper);
-        new CmsSchedularLimitEntity { FkCmsSchedular = schedule.Id, TimeStart = TimeSpan.Zero }.Save(entityHelper);
 
         ((CmsSchedularService)host.Get<iCmsSchedular>()).Schedular.RunDue(DateTime.Now);
 

@@ -60,6 +60,7 @@ public class SiteInfoTests(TestSite site)
     [Fact]
     public void Iso3166Countries()
     {
+        using var scope = site.Scope(out _);
         using (var eh = EntityHelper.Create())
             foreach (var (cc, nl, start, end) in new[] { ("NL", "Nederland", -1000, (int?)null), ("BE", "België", -1000, null), ("DD", "Duitse Democratische Republiek", -20000, -10000) })
                 new Iso3166Entity { CC2 = cc, Nl = nl, DateStart = DateTime.Now.AddDays(start), DateEnd = end == null ? null : DateTime.Now.AddDays(end.Value), DateModified = DateTime.Now }.Save(eh);
