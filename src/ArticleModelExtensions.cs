@@ -33,7 +33,7 @@ namespace QuaraNo.Cms
                     // parsing.
                     return parser.ParseText(model.Article.FirstLine());
                 case eNodeArticleFormat.Markdown:
-                    return parser.ParseMarkdown(model.Article.FirstLine(), model.Id);
+                    return parser.ParseMarkdown(htmlHelper, model, model.Article.FirstLine(), model.Id);
                 case eNodeArticleFormat.PartialView:
                     return parser.ParsePartialView(model.Article.FirstLine(), model);
                 // The two BBCode formats differ only in their tag set, "cms" or "default". Both

@@ -367,6 +367,7 @@ public virtual void ConfigureErrorHandling(IApplicationBuilder app) {
 var services = app.ApplicationServices;
 var container=services.GetService<ICmsExceptionHandler>().ExceptionHandlerContainer
 .Add(services.GetService<CmsAjaxRequestExceptionResponseHandler>());
+app.UseExceptionHandler(new ExceptionHandlerOptions { ExceptionHandler=services.GetService<ICmsExceptionHandler>().HandleException, AllowStatusCode404Response=true });
 }
 protected virtual void ConfigureResolveICmsConfigure(IApplicationBuilder app,IWebHostEnvironment env,ILoggerFactory loggerFactory) {
 var serviceProvider=app.ApplicationServices;

@@ -7,7 +7,6 @@ using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Logging;
 using QuaraNo.Common.Encryption;
 using QuaraNo.Common.IO;
-using Extensions = Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContextExtensions;
 
 namespace QuaraNo.Cms.Extensions
 {
@@ -30,15 +29,6 @@ namespace QuaraNo.Cms.Extensions
         public void Dispose()
         {
             onDispose?.Invoke();
-        }
-    }
-
-    public static class ActionExecutingContextExtensions
-    {
-        public static CmsRequestContext RequestContext(this ActionExecutingContext actionExecutingContext)
-        {
-            // Resolved from the request's services, so CmsRequestContext must be registered there.
-            return global::Microsoft.AspNetCore.Mvc.Filters.ActionExecutingContextExtensions.GetService<CmsRequestContext>(actionExecutingContext);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
+using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Html;
@@ -103,8 +104,11 @@ public static class CmsViewHelperExtensions
     public static string PartialAsString(this IHtmlHelper htmlHelper, string viewPath)
         => PartialAsString(htmlHelper, viewPath, null);
 
+    /// <summary>
+    /// As Html.Partial, the view gets a copy of the calling view's ViewData with the model.
+    /// </summary>
     public static string PartialAsString(this IHtmlHelper htmlHelper, string viewPath, object? model)
-        => htmlHelper.GetService<IViewRenderService>().RenderToString(viewPath, model);
+        => htmlHelper.GetService<IViewRenderService>().RenderToString(viewPath, model, new ViewDataDictionary<object>(htmlHelper.ViewData, model));
 
     public static string PartialAsString(this CmsRequestContext requestContext, string viewPath)
         => PartialAsString(requestContext, viewPath, null);

@@ -396,7 +396,7 @@ namespace QuaraNo.Cms.Html
                             break;
                         case HtmlElementAttributes.Data_DisplayName:
 
-                            attr.AddOrReplace("data-displayname", item.Value.To<HtmlElementDataValuetype?>().AsString());
+                            attr.AddOrReplace("data-displayname", item.Value.AsString());
 
                             break;
                         case HtmlElementAttributes.Data_ValueType:

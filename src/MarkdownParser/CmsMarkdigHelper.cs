@@ -38,7 +38,8 @@ namespace QuaraNo.Cms.MarkdownParser
             foreach (Type extensionType in _markdownExtensions.Where(t => t.HasInterface(typeof(IMarkdownExtension))))
                 pipelineBuilder.Extensions.Add((IMarkdownExtension)Activator.CreateInstance(extensionType));
 
-            return pipelineBuilder.UseTargetLinkExtension().UseAdvancedExtensions().Build();
+            // Absolute links get target="new" only while SetTargetAbsoluteUrls is on.
+            return (SetTargetAbsoluteUrls ? pipelineBuilder.UseTargetLinkExtension() : pipelineBuilder).UseAdvancedExtensions().Build();
         }
 
         /// <summary>
@@ -182,8 +183,8 @@ namespace QuaraNo.Cms.MarkdownParser
                         lastIndex = group.Index;
                     }
 
-                    // Addresses already in <…>, after "mailto:" or as a link's text stay as they are.
-                    if (group.Index == 0 || "<:[".IndexOf(markdown[group.Index - 1]) < 0)
+                    // Addresses already in <…>, after "mailto:", in a URL ("/", "=") or as a link's text stay as they are.
+                    if (group.Index == 0 || "<:[/=".IndexOf(markdown[group.Index - 1]) < 0)
                         result.Append(prevChar + group.Value + ">");
                     else
                         result.Append(group.Value);

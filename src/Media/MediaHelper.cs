@@ -97,8 +97,9 @@ namespace QuaraNo.Cms.Media
             }
             var hexFolder = inode.Value.ToString("x");
             var rootDirectory = PathHelpers.Normalize(CmsApplicationInfo.PublicCachePath, hexFolder);
-            // Recursive delete; throws if the folder is not there.
-            Directory.Delete(rootDirectory, true);
+            // Recursive delete; a file without copies or thumbnails has no folder.
+            if (Directory.Exists(rootDirectory))
+                Directory.Delete(rootDirectory, true);
         }
 
         /// <summary>
@@ -319,9 +320,8 @@ namespace QuaraNo.Cms.Media
         public virtual FileInfo? CreateThumbnail(FileInfo sourceFile, FileType? outputMimetype, ThumbnailScaling? scaling, ImageGravity? gravity, int? width, int? height, ImageQuality? quality)
         {
             if (!sourceFile.Exists) return null;
-            // Returns null once every retry fails; the next line then reads from it without a
-            // check.
             var sourceCachedNode = GetCachedNode(sourceFile.FullName);
+            if (sourceCachedNode == null) return null; // the file cache failed on every retry
             if (outputMimetype == null)
             {
                 outputMimetype = sourceCachedNode.Mimetype.HasValue ? MimetypeDetectionHelper.FindMimetypeItem(sourceCachedNode.Mimetype.Value) : sourceFile.MimeType();

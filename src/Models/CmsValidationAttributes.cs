@@ -281,9 +281,7 @@ namespace QuaraNo.Cms.Models
                 case ValueValidated.MinimumNotReached:
                     return new(validationContext.GetCmsMessage("RequiresItemsValidationMinimumNotReached", validationContext.DisplayName, MinimumItems ?? 1));
                 case ValueValidated.TooManyItems:
-                    // This message is given MinimumItems, not MaximumItems, as its second
-                    // argument.
-                    return new(validationContext.GetCmsMessage("RequiresItemsValidationTooManyItems", validationContext.DisplayName, MinimumItems ?? 1));
+                    return new(validationContext.GetCmsMessage("RequiresItemsValidationTooManyItems", validationContext.DisplayName, MaximumItems));
                 case ValueValidated.InvalidType:
                     return new(validationContext.GetCmsMessage("RequiresItemsValidationInvalidType", validationContext.DisplayName));
             }

@@ -8,12 +8,17 @@ namespace QuaraNo.Cms.TagHelpers;
 
 
 /// <summary>
-/// Caches rendered child content per page node across all requests, since the dictionary is static.
+/// Caches rendered child content per page node across all requests, in the application's CmsHtmlCacheContainer.
 /// </summary>
 [HtmlTargetElement("cms-cache")]
 public class CmsCacheTagHelper : TagHelper
 {
-    private static ConcurrentDictionary<string, CacheMethodOutput<string>> _cache = new ConcurrentDictionary<string, CacheMethodOutput<string>>();
+    private readonly ConcurrentDictionary<string, CacheMethodOutput<string>> _cache;
+
+    public CmsCacheTagHelper(CmsHtmlCacheContainer cacheContainer)
+    {
+        _cache = cacheContainer.Cache;
+    }
 
     [HtmlAttributeName("EntityFields")]
     public List<iEntityField> EntityFields { get; set; }

@@ -82,7 +82,7 @@ public class CmsTemporaryFilesService : ICmsTemporaryFilesService
     /// </summary>
     public virtual void UpdateTempFileModelCreateActivity(CmsRequestContext requestContext, EntityHelper entityHelper, TemporaryUploadedFileModel tempUploadFile, FileInfo tempFile, string originalFilename, bool normalizeFilename)
     { 
-        var filetype = tempFile.MimeType();
+        var filetype = tempFile.MimeType() ?? Application.OctetStream;
 
         MimetypeHelper.ValidateMimetypeInDB(entityHelper, filetype);
 
@@ -116,7 +116,7 @@ public class CmsTemporaryFilesService : ICmsTemporaryFilesService
     /// </summary>
     public virtual void UpdateTempFileModelCreateActivity(CmsRequestContext requestContext, EntityHelper helper, TemporaryUploadedFileModel tempUploadFile, FileInfo tempFile, int thumbnailWidth, int thumbnailHeight, ThumbnailScaling? scaling, List<FileType> allowedMimetypes, string originalFilename, bool normalizeFilename)
     {
-        var filetype = tempFile.MimeType();
+        var filetype = tempFile.MimeType() ?? Application.OctetStream;
         var url = requestContext.UrlHelper();
 
         if (!allowedMimetypes.IsEmpty() && !allowedMimetypes.Contains(filetype))

@@ -27,7 +27,7 @@ public class CmsTaskHelper : iCmsTaskHelper
 	
 	protected Thread executingThread;
 	protected int _stopRequested;
-	protected ManualResetEvent waitForTask = new ManualResetEvent(false);
+	protected AutoResetEvent waitForTask = new AutoResetEvent(false);
 	protected Queue<QueuedActivityTask> _tasks = new Queue<QueuedActivityTask>();
 
 	public CmsTaskHelper(ILogger<CmsTaskHelper> logger, IHostApplicationLifetime applicationLifetime, IServiceScopeFactory serviceScopeFactory, 
@@ -70,10 +70,9 @@ public class CmsTaskHelper : iCmsTaskHelper
 				Account = MockupAccountModel.Clone(requestContext.Account)
 			});
 
-			// Set followed by Reset pulses the event. The worker also drains the whole queue after
-			// each wake, so tasks added while it is busy still get picked up.
+			// The event stays set until the worker waits again, so a task added while it is busy or
+			// just done still wakes it; it drains the whole queue after each wake.
 			waitForTask.Set();
-			waitForTask.Reset();
 		}
 	}
 
@@ -93,7 +92,6 @@ public class CmsTaskHelper : iCmsTaskHelper
 			}
 
 			waitForTask.Set();
-			waitForTask.Reset();
 		}
 	}
 

@@ -1,15 +1,12 @@
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Extensions;
-using QuaraNo.Orm.Definitions;
 using QuaraNo.Orm.Entities;
-using QuaraNo.Orm.Interfaces;
 using System.Collections.Concurrent;
 using System.Data.Common;
 using QuaraNo.Common.Caching;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Common.Schedular;
-using QuaraNo.Orm.Interfaces.Indexers;
 
 namespace QuaraNo.Cms.TrackMutations;
 /// <summary>

@@ -10,7 +10,6 @@ public interface ICacheControl
 /// <summary>Knows the ICacheControl types and refreshes them all.</summary>
 public interface ICacheControlService
 {
-    void Register(System.Type type);
     void ForceUpdate(IServiceProvider services);
     List<System.Type> GetCacheControlTypes();
 }

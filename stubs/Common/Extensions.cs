@@ -112,8 +112,6 @@ public static class CollectionExtensions
     /// <summary>True when null or without items.</summary>
     public static bool IsEmpty<T>(this IEnumerable<T> list) => list == null || !list.Any();
 
-    public static List<T> AddNotNull<T>(this List<T> list, T item) { if (item != null) list.Add(item); return list; }
-    public static List<T> AddNotNull<T>(this List<T> list, T? item) where T : struct { if (item.HasValue) list.Add(item.Value); return list; }
     public static List<T> AddNotNull<T>(this List<T> list, IEnumerable<T> items) { if (items != null) list.AddRange(items.Where(i => i != null)); return list; }
     public static HashSet<T> AddNotNull<T>(this HashSet<T> set, T item) { if (item != null) set.Add(item); return set; }
     public static HashSet<T> AddNotNull<T>(this HashSet<T> set, T? item) where T : struct { if (item.HasValue) set.Add(item.Value); return set; }
@@ -125,11 +123,9 @@ public static class CollectionExtensions
     public static void Add<T>(this ICollection<T> list, IEnumerable<T> items) { if (items != null) foreach (var i in items) list.Add(i); }
 
     public static Dictionary<TK, TV> AddOrReplace<TK, TV>(this Dictionary<TK, TV> dict, TK key, TV value) { dict[key] = value; return dict; }
-    public static IDictionary<TK, TV> AddOrReplace<TK, TV>(this IDictionary<TK, TV> dict, TK key, TV value) { dict[key] = value; return dict; }
 
     /// <summary>Adds only when the key is absent.</summary>
     public static Dictionary<TK, TV> AddNoneExisting<TK, TV>(this Dictionary<TK, TV> dict, TK key, TV value) { dict.TryAdd(key, value); return dict; }
-    public static IDictionary<TK, TV> AddNoneExisting<TK, TV>(this IDictionary<TK, TV> dict, TK key, TV value) { if (!dict.ContainsKey(key)) dict.Add(key, value); return dict; }
 
     /// <summary>Appends the value to an existing one with a space (CSS classes), or adds it.</summary>
     public static IDictionary<string, string> AddOrConcat(this IDictionary<string, string> dict, string key, string value)

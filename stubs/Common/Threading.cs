@@ -5,14 +5,7 @@ namespace QuaraNo.Common.Threading;
 public interface ILock<T, TK> where TK : struct
 {
     CancellationToken CancellationToken { get; set; }
-    bool LockedAction(TK lockValue, Action<CancellationToken> action);
-    bool LockedAction(TK lockValue, TimeSpan expiration, Action<CancellationToken> action);
-    bool LockedAction(TK lockValue, TimeSpan expiration, Action<CancellationToken> action, Action<Exception> onError);
-    bool LockedAction(TK lockValue, TimeSpan expiration, Action<CancellationToken> action, Action<Exception> onError, CancellationToken cancellationToken);
-    bool WaitForLock(TK lockValue, TimeSpan retry, TimeSpan expiration, Action<CancellationToken> action);
-    bool WaitForLock(TK lockValue, TimeSpan retry, TimeSpan expiration, Action<CancellationToken> action, Action<Exception> onError);
     Task<bool> WaitForLockAsync(TK lockValue, TimeSpan retry, TimeSpan expiration, Action<CancellationToken> action, Action<Exception> onError, CancellationToken cancellationToken);
-    Task<bool> LockedActionAsync(TK lockValue, TimeSpan expiration, Action<CancellationToken> action, Action<Exception> onError, CancellationToken cancellationToken);
 }
 
 public static class LockExtensions
@@ -108,7 +101,6 @@ public abstract class RecurrentThread
             return;
         StopRunning = true;
         triggerEvent.Set();
-        // Manage signals stopEvent when its loop ends; it may also return without doing so.
         // Manage signals stopEvent when its loop ends, but may also return without doing so: wait for the thread itself.
         if (thread != null && thread != Thread.CurrentThread && !stopEvent.WaitOne(0))
             thread.Join(TimeoutStop);

@@ -8,7 +8,7 @@ namespace QuaraNo.Orm
 {
     public interface ICondition { }
     public enum ConditionType { Eq, NotEq, Lt, LtEq, Gt, GtEq, Like, In, IsNull, IsNotNull }
-    public enum FieldAggregation { None, Count }
+    public enum FieldAggregation { Count }
 
     /// <summary>Row values seen by a condition: a single row, or a group for aggregates.</summary>
     internal interface IRowContext { object Get(EntityField f); IEnumerable<object> All(EntityField f); }
@@ -60,7 +60,7 @@ namespace QuaraNo.Orm
         static object Value(object operand, IRowContext row) => operand switch
         {
             EntityField f => row.Get(f),
-            Aggregate a => a.Kind == FieldAggregation.Count ? row.All(a.Field).Count(v => v != null) : row.Get(a.Field),
+            Aggregate a => row.All(a.Field).Count(v => v != null),
             _ => operand,
         };
 

@@ -54,7 +54,7 @@ namespace QuaraNo.Orm.Entities
             if (_tx != null) _undo.Add((t, id, old));
         }
 
-        public bool TestConnection() => _store.Test().OK;
+        public bool TestConnection() => _handler.TestConnection().OK;
 
         /// <summary>Checks that every field the query names belongs to one of its tables.</summary>
         public void ValidateSchema(Query query)
@@ -186,7 +186,7 @@ namespace QuaraNo.Orm.Entities
             }
         }
 
-        static ProviderResult Fail(string error) => new() { OK = false, Error = error };
+        ProviderResult Fail(string error) => _handler.Log(new() { OK = false, Error = error });
 
         public bool Delete(iEntity entity)
         {

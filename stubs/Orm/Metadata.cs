@@ -9,13 +9,10 @@ namespace QuaraNo.Orm
 {
     public interface iMetaDataTable
     {
-        string Name { get; }
         iMetaDataField PrimaryKey { get; }
-        IReadOnlyList<iMetaDataField> Fields { get; }
     }
     public interface iMetaDataField : iEntityField
     {
-        string Name { get; }
         iMetaDataTable Parent { get; }
     }
 
@@ -27,7 +24,6 @@ namespace QuaraNo.Orm
         internal EntityField Pk;
         public string Name { get; internal set; }
         public iMetaDataField PrimaryKey => Pk;
-        public IReadOnlyList<iMetaDataField> Fields => Cols;
         public override string ToString() => Name;
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the missing QuaraNo.Orm library (working replacement, LiteDB-backed).
+// Stands in for the missing QuaraNo.Orm library: namespaces that src/ imports but from which it uses no type.
 namespace QuaraNo.Orm.Linq { internal static class NamespacePlaceholder { } }
 namespace QuaraNo.Orm.Dao { internal static class NamespacePlaceholder { } }
 namespace QuaraNo.Orm.Filter { internal static class NamespacePlaceholder { } }

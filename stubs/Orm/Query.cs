@@ -56,7 +56,7 @@ namespace QuaraNo.Orm
         public Query AddGroupingAndFields<T>(EntityProjector<T> projector) where T : new() { AddField(projector.Plan.AllFields()); _p.Distinct = true; return this; }
     }
 
-    public enum OrderByDirection { Ascending = 0, Descending = 1, Asc = Ascending, Desc = Descending }
+    public enum OrderByDirection { Ascending = 0, Descending = 1, Desc = Descending }
     public class OrderByCollection
     {
         internal readonly EntityField Field;
@@ -84,7 +84,7 @@ namespace QuaraNo.Orm
         }
     }
 
-    public enum QueryCommandTimeout { Default, Long, ExtraLong, Enormous, Infinite }
+    public enum QueryCommandTimeout { Long, ExtraLong, Enormous, Infinite }
     public delegate void FetchDelegate(int recnr, Dictionary<iMetaDataField, object> values);
 
     public class ProviderResult

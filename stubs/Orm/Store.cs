@@ -126,8 +126,10 @@ namespace QuaraNo.Orm.Entities
         internal static EntityProviderHandler Global;
         internal readonly Store Store;
         public EntityProviderHandler(EntityProviderHandlerSettings settings) { Store = Store.For((settings ?? new()).ConnectionString); }
+        /// <summary>Receives the store's failures (connection test, refused writes).</summary>
         public ILogger Logger { get; set; }
         public IEntityProviderHandler RegisterGlobal() { Global = this; return this; }
-        public ProviderResult TestConnection() => Store.Test();
+        public ProviderResult TestConnection() => Log(Store.Test());
+        internal ProviderResult Log(ProviderResult r) { if (!r.OK) Logger?.LogWarning("LiteDB store: {Error}", r.Error); return r; }
     }
 }

@@ -77,8 +77,8 @@ namespace QuaraNo.Cms.MarkdownParser.Gallery
 
         public virtual string RenderGallery(MarkdigHelperContext context, string json)
         {
-            // Empty or "null" JSON yields no settings, and nothing is rendered.
-            GalleryModel settings = JsonConvert.DeserializeObject<GalleryModel>(json);
+            // Missing, empty or "null" JSON yields no settings, and nothing is rendered.
+            GalleryModel settings = json == null ? null : JsonConvert.DeserializeObject<GalleryModel>(json);
             if(settings == null)
                 return null;
 

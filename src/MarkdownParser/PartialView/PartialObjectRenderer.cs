@@ -46,9 +46,10 @@ namespace QuaraNo.Cms.MarkdownParser.PartialView
 
         public virtual string? RenderPartial(MarkdigHelperContext context, string? partialViewPath)
         {
-            var htmlHelper = context.HtmlHelper;
+            var htmlHelper = context?.HtmlHelper;
 
             if (string.IsNullOrEmpty(partialViewPath)) return "<!-- partial viewpath is empty -->";
+            if (htmlHelper == null) return null; // A partial can only be rendered within a view
             htmlHelper.ViewData.Remove("context");
             htmlHelper.ViewData.Add("context", context);
 

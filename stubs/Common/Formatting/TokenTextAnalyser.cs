@@ -15,8 +15,6 @@ public enum ParserSegmentType
     Close = 3, Closing = Close,
     /// <summary>[*].</summary>
     ListItemSibling = 4,
-    CustomParserBeginTag = 5,
-    CustomParserText = 6,
 }
 
 public enum TagParameters

@@ -35,7 +35,7 @@ public class FileType
     /// <summary>Extensions without dot; the first is the default.</summary>
     public IList<string> Extensions { get; }
     /// <summary>Icon shown instead of the file for non-images; none are shipped, so null.</summary>
-    public FileInfo DefaultThumbnail { get; init; }
+    public FileInfo DefaultThumbnail { get; }
     public bool Tables => DataTable != null;
     public DataTableInfo DataTable { get; init; }
     public override string ToString() => Mimetype;

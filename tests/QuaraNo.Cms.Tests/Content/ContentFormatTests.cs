@@ -48,7 +48,7 @@ public class ContentFormatTests(TestSite site)
         using var scope = site.Scope(out _);
         var fkNode = ContentSupport.NodeWithImage(site, "photo.png", "markdown-page");
         Directory.CreateDirectory(Path.Combine(site.Root, "Views", "Content"));
-        File.WriteAllText(Path.Combine(site.Root, "Views", "Content", "Part.cshtml"), "<b>partial @Model</b>");
+        File.WriteAllText(Path.Combine(site.Root, "Views", "Content", "Part.cshtml"), "<b>partial @Model @(ViewData[\"context\"] is QuaraNo.Cms.MarkdownParser.MarkdigHelperContext)</b>");
         var html = site.Html(scope, (object)"model");
         var markdown = "See [about](~/about), [the photo](photo.png), info@test.local and [ext](https://example.org/).\n\n"
             + "![Red](photo.png?width=80&height=40&scaling=Crop)\n\n<gallery>{}</gallery>\n<partial>~/Views/Content/Part.cshtml</partial>\n";
@@ -62,7 +62,7 @@ public class ContentFormatTests(TestSite site)
         Assert.Equal((80u, 40u, ImageMagick.MagickFormat.Png), ContentSupport.Size(ContentSupport.CachedFile(site, Src(result))));
         Assert.Contains("<ul class=\"gallery", result);
         Assert.Equal((100u, 100u, ImageMagick.MagickFormat.Jpeg), ContentSupport.Size(ContentSupport.CachedFile(site, Src(result, 1))));
-        Assert.Contains("<b>partial model</b>", result);
+        Assert.Contains("<b>partial model True</b>", result);
     }
 
     // Bare addresses become mail links; explicit mailto links and addresses already in <…> are left to Markdown

@@ -108,6 +108,11 @@ public class MediaTests(TestSite site)
         var other = ContentSupport.Image(Path.Combine(site.Root, "uploads", "other.tmp"), 10, 10);
         service.UpdateTempFileModelCreateActivity(requestContext, entityHelper, refused, other, 64, 64, null, [Image.Jpg], "other.png", false);
         Assert.Equal(TemporaryUploadedFileStatus.InvalidMimetype, refused.State);
+        var notes = new FileInfo(Path.Combine(site.Root, "uploads", "notes"));
+        File.WriteAllText(notes.FullName, "text");
+        var unknown = new TemporaryUploadedFileModel();
+        service.UpdateTempFileModelCreateActivity(requestContext, entityHelper, unknown, notes, "notes", false);
+        Assert.Equal((TemporaryUploadedFileStatus.Ok, "application/octet-stream"), (unknown.State, unknown.Mimetype));
 
         File.SetCreationTime(model.File.FullName, DateTime.Now.AddDays(-2));
         TempFileInfoActivity.CleanUpTempFiles(requestContext);

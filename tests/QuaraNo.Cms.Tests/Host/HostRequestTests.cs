@@ -160,13 +160,18 @@ public class HostRequestTests(HostFixture host)
         Assert.NotEqual(HttpStatusCode.OK, (await Send("/test/ajaxonly")).StatusCode);
     }
 
-    // J29: Errors: the exception filter answers an AJAX request with the JSON envelope and the exception's status
+    // J29: Errors: the exception filter answers an AJAX request with the JSON envelope and the exception's status,
+    // the exception handler a plain one
     [Fact]
     public async Task AnswersErrorsWithTheEnvelope()
     {
         var response = await Send("/test/fails", ajax: true);
         Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
         Assert.StartsWith("application/json", response.Content.Headers.ContentType?.MediaType);
+        // a plain request gets the exception handler's page with the same status
+        response = await Send("/test/fails");
+        Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+        Assert.StartsWith("<h1>", await response.Content.ReadAsStringAsync());
     }
 
     // J30: Base controller: JSON envelope of a response

@@ -25,10 +25,11 @@ public class FormTests(TestSite site)
         var service = html.GetCmsElementService();
         Assert.Equal("<input maxlength=\"20\" title=\"Your name\" type=\"text\" id=\"Name\" name=\"Name\" data-prop=\"Name\" class=\"required\" />",
             service.CreateElement(html, HtmlElement.Textbox, m => m.Name).ToString());
-        var email = service.CreateElement(html, HtmlElement.Textbox, m => m.Email, new Dictionary<string, object> { ["id"] = "mail", ["value"] = "a@b.c" }).ToString();
+        var email = service.CreateElement(html, HtmlElement.Textbox, m => m.Email, new Dictionary<string, object> { ["id"] = "mail", ["value"] = "a@b.c", ["data-displayname"] = "Mail" }).ToString();
         Assert.Contains("data-validation=\"email\"", email);
         Assert.Contains("id=\"mail\" name=\"Email\"", email);
         Assert.Contains("value=\"a@b.c\"", email);
+        Assert.Contains("data-displayname=\"Mail\"", email);
         Assert.DoesNotContain("required", service.CreateElement(html, HtmlElement.Textbox, m => m.Age).ToString());
         Assert.Contains("aria-required=\"true\"", service.CreateElement(html, HtmlElement.Textbox, m => m.Count).ToString());
         Assert.Contains("type=\"hidden\" id=\"Age\"", html.CmsHidden(m => m.Age).ToString());

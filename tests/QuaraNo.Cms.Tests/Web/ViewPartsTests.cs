@@ -74,7 +74,7 @@ public class ViewPartsTests(TestSite site)
         string Cached(string child, SiteNode n)
         {
             var output = Output("cms-cache", child);
-            new CmsCacheTagHelper { Node = n, EntityFields = [NodeFields.DateModified] }.Process(Context, output);
+            new CmsCacheTagHelper(site.Services.GetRequiredService<CmsHtmlCacheContainer>()) { Node = n, EntityFields = [NodeFields.DateModified] }.Process(Context, output);
             return output.Content.GetContent();
         }
         Assert.Equal("one", Cached("one", node));
@@ -87,6 +87,8 @@ public class ViewPartsTests(TestSite site)
             entity.Save(eh);
         }
         Assert.Equal("three", Cached("three", node));
+        site.Services.GetRequiredService<CmsHtmlCacheContainer>().ForceUpdate();
+        Assert.Equal("four", Cached("four", node));
     }
 
     // J34: a card reaches the recipients of its definition, replaces the older one, skips a repeated hash, and can be declined

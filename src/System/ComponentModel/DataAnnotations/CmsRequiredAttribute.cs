@@ -18,12 +18,14 @@ public class CmsRequiredAttribute : RequiredAttribute
 
     public override string FormatErrorMessage(string name)
     {
-        return FormatLocalizedMessage(ErrorMessageResourceName, name) ?? base.FormatErrorMessage(name);
+        // Client validation asks before any IsValid set the localizer; the key then stands in, as the localizer
+        // gives it for a missing translation (CmsMessages has no static properties for the base lookup).
+        return FormatLocalizedMessage(ErrorMessageResourceName, name) ?? ErrorMessageResourceName;
     }
 
     public virtual string? FormatLocalizedMessage(string resourceName, string propertyName)
     {
-        var locString = localizer[resourceName];
+        var locString = localizer?[resourceName];
         if (locString == null)
         {
             return null;
