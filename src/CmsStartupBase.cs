@@ -352,6 +352,7 @@ MeasureDuration(startupLogger,"ConfigureMaintenance",() => ConfigureMaintenance(
 app.UseTestConnectionMiddleware();
 MeasureDuration(startupLogger,"ConfigureStaticFiles",() => ConfigureStaticFiles(app,env,loggerFactory));
 ConfigureRouting(app);
+// The request helper sets the request's domain and session before localization reads their culture.
 app.UseRequestHelperMiddleware();
 ConfigureMiddlewareLocalization(app,env,loggerFactory);
 ConfigureCors(app);
