@@ -1,10 +1,10 @@
-using System.Text;
 using System.Text.Encodings.Web;
 using Microsoft.AspNetCore.Mvc;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Routing;
+using QuaraNo.Common.Extensions;
 
 namespace QuaraNo.Cms.Html;
 
@@ -64,11 +64,7 @@ public class CmsNodeNavigationListRenderer : ICmsNodeNavigationListRenderer
 		if (Has(NavigationListOptions.AddItemCountClass))
 			attributes["class"] = (attributes.TryGetValue("class", out var css) ? css + " " : "") + "items-" + items.Count;
 
-		var sb = new StringBuilder("<ul");
-		foreach (var attribute in attributes) sb.Append(' ').Append(attribute.Key).Append("=\"").Append(Encode(attribute.Value)).Append('"');
-		sb.Append('>');
-		foreach (var item in items) sb.Append(item);
-		return sb.Append("</ul>").ToString();
+		return SimpleXmlTagGenerator.Create("ul", attributes, string.Concat(items), true, true);
 	}
 
 	/// <summary>
@@ -109,13 +105,13 @@ public class CmsNodeNavigationListRenderer : ICmsNodeNavigationListRenderer
 					// The articles below a list are not menu items.
 					if (child.ContentType == eNodeContentType.List) followChildren = false;
 					var href = RouteValue == null ? UrlHelper.Action(child) : UrlHelper.Action(child, RouteValue);
-					var link = new StringBuilder("<a href=\"").Append(Encode(href)).Append('"');
+					var link = new Dictionary<string, string> { ["href"] = href };
 					var title = child.Title ?? child.TitleMenu;
-					if (Has(NavigationListOptions.ForceTitle) || (title != null && title != child.TitleMenu)) link.Append(" title=\"").Append(Encode(title)).Append('"');
+					if (Has(NavigationListOptions.ForceTitle) || (title != null && title != child.TitleMenu)) link["title"] = title;
 					if ((Has(NavigationListOptions.AbsolutePathToTargetNew) && !href.StartsWith("/"))
 						|| (Has(NavigationListOptions.RedirectNodeTargetnew) && (child is RedirectNode || child.ContentType == eNodeContentType.Redirect)))
-						link.Append(" target=\"_blank\" rel=\"noopener\"");
-					item = link.Append('>').Append(text).Append("</a>").ToString();
+						link.AddOrReplace("target", "_blank").AddOrReplace("rel", "noopener");
+					item = SimpleXmlTagGenerator.Create("a", link, text, true, true);
 					break;
 			}
 

@@ -1,15 +1,12 @@
-using System.Collections.Concurrent;
-
 namespace QuaraNo.Cms.MonitorExecution;
 
 /// <summary>
-/// Runs actions on the caller's thread, keeps the running ones, and reports errors and runs that
-/// exceed their MaxExecutionTime to the ICmsMonitorLogger.
+/// Runs actions on the caller's thread and reports errors and runs that exceed their
+/// MaxExecutionTime to the ICmsMonitorLogger.
 /// </summary>
 public class CmsExecutionMonitoringService : ICmsMonitorExecutionService
 {
     protected readonly ICmsMonitorLogger Logger;
-    public readonly ConcurrentDictionary<CmsMonitorExecutionSettings, DateTime> Running = new();
 
     public CmsExecutionMonitoringService(ICmsMonitorLogger logger)
     {
@@ -21,7 +18,6 @@ public class CmsExecutionMonitoringService : ICmsMonitorExecutionService
         if (settings.CancellationToken.IsCancellationRequested)
             return;
         var started = DateTime.Now;
-        Running[settings] = started;
         var limit = settings.MaxExecutionTime;
         // Reports an overrun while the action is still running.
         using var watchdog = limit == Timeout.InfiniteTimeSpan || limit <= TimeSpan.Zero ? null
@@ -37,7 +33,6 @@ public class CmsExecutionMonitoringService : ICmsMonitorExecutionService
         }
         finally
         {
-            Running.TryRemove(settings, out _);
             if (watchdog != null && DateTime.Now - started > limit)
                 Logger.Log(settings, $"finished after {DateTime.Now - started}, limit {limit}");
         }
