@@ -12,10 +12,12 @@ public interface IApplicationStopperHandler
 
 public class ApplicationStopperHandler : IApplicationStopperHandler
 {
+	protected readonly IHostApplicationLifetime Lifetime;
+
 	public ApplicationStopperHandler(IHostApplicationLifetime lifetime)
 	{
-		lifetime.ApplicationStopping.Register(() => IsStopping = true);
+		Lifetime = lifetime;
 	}
 
-	public bool IsStopping { get; private set; }
+	public bool IsStopping => Lifetime.ApplicationStopping.IsCancellationRequested;
 }
