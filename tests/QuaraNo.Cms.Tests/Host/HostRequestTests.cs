@@ -68,9 +68,9 @@ public class HostRequestTests(HostFixture host)
     [Fact]
     public async Task KeepsAModelInACookie()
     {
-        var set = await Send("/test/cookieset?value=j8");
-        Assert.DoesNotContain("j8", Cookies(set).Split('=', 2)[1]);
-        Assert.Equal("j8", await (await Send("/test/cookieget", Cookies(set))).Content.ReadAsStringAsync());
+        var set = await Send("/test/cookieset?value=j8.plain%20model");
+        Assert.DoesNotContain("j8.plain model", Cookies(set).Split('=', 2)[1]);
+        Assert.Equal("j8.plain model", await (await Send("/test/cookieget", Cookies(set))).Content.ReadAsStringAsync());
     }
 
     // J17: View helper and assets: a view asks for a known script (with the one it rests on), a module and the site's view-helper
