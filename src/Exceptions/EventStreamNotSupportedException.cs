@@ -8,7 +8,7 @@ public class EventStreamNotSupportedException: CmsExceptionBase
     /// <summary>
     /// Fixed status 400 with its own message.
     /// </summary>
-    public EventStreamNotSupportedException() : base(HttpStatusCodes.BadRequest, "event-stream not supported")
+    public EventStreamNotSupportedException() : base(HttpStatusCodes.HTTP_RESPONSE_BADREQUEST, "event-stream not supported")
     {
             
     }

@@ -8,7 +8,7 @@ public class InvalidRefererException: CmsExceptionBase
     /// <summary>
     /// Fixed status 400 with its own message.
     /// </summary>
-    public InvalidRefererException() : base(HttpStatusCodes.BadRequest, "Invalid referer")
+    public InvalidRefererException() : base(HttpStatusCodes.HTTP_RESPONSE_BADREQUEST, "Invalid referer")
     {
             
     }

@@ -11,7 +11,7 @@ public enum HttpStatusCodes
     Continue = 100, SwitchingProtocols = 101,
     OK = 200, Created = 201, Accepted = 202, NoContent = 204, PartialContent = 206,
     MovedPermanently = 301, Found = 302, SeeOther = 303, NotModified = 304, TemporaryRedirect = 307, PermanentRedirect = 308,
-    BadRequest = 400, Unauthorized = 401, Client_ErrorUnauthorized = 401, PaymentRequired = 402,
+    BadRequest = 400, HTTP_RESPONSE_BADREQUEST = 400, Unauthorized = 401, Client_ErrorUnauthorized = 401, PaymentRequired = 402,
     Forbidden = 403, NotFound = 404, MethodNotAllowed = 405, NotAcceptable = 406, RequestTimeout = 408, Conflict = 409, Gone = 410,
     PreconditionFailed = 412, PayloadTooLarge = 413, UnsupportedMediaType = 415, UnprocessableEntity = 422, Locked = 423,
     TooManyRequests = 429, SessionExpired = 440,

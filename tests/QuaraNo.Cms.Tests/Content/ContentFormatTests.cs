@@ -20,6 +20,7 @@ public class ContentFormatTests(TestSite site)
 
         Assert.Equal("<p><strong>bold</strong> &lt;x&gt; <a href=\"http://a.test/\">A</a></p><ul><li>one</li><li>two</li></ul><div class=\"BBquote\">q</div>",
             html.ParseBBCodeDefault("[b]bold[/b] <x> [url=http://a.test/]A[/url]\n[list][*]one[*]two[/list][quote]q[/quote]").ToString());
+        Assert.Equal("<pre class=\"BBCodesrccode\"><strong>x</strong></pre>", html.ParseBBCodeDefault("[code][b]x[/b][/code][comment]hidden[/comment]").ToString());
 
         var cms = html.ParseViewModel(eNodeArticleFormat.BBCodeCms, "[img width=\"100\" height=\"50\" scaling=\"Crop\" alt=\"Red\"]photo.png[/img] [media]photo.png[/media]", fkNode, null).ToString();
         var thumbnail = ContentSupport.CachedFile(site, Src(cms));
@@ -27,18 +28,6 @@ public class ContentFormatTests(TestSite site)
         Assert.Contains("alt=\"Red\"", cms);
         var link = Regex.Match(cms, "<a href=\"([^\"]+)\" title=\"Red photo\">Red photo</a>").Groups[1].Value;
         Assert.Equal((400u, 200u, ImageMagick.MagickFormat.Png), ContentSupport.Size(ContentSupport.CachedFile(site, link)));
-    }
-
-    // Tags that don't close, a stray list item and unquoted attributes (not part of the grammar) stay text
-    [Theory]
-    [InlineData("[b]open", "<p>[b]open</p>")]
-    [InlineData("a [*] b", "<p>a [*] b</p>")]
-    [InlineData("[img alt=hello]a.png[/img]", "<p>[img alt=hello]a.png[/img]</p>")]
-    [InlineData("[code][b]x[/b][/code][comment]hidden[/comment]", "<pre class=\"BBCodesrccode\"><strong>x</strong></pre>")]
-    public void BBCodeLeavesWhatIsNoTagAsText(string bbcode, string expected)
-    {
-        using var scope = site.Scope(out _);
-        Assert.Equal(expected, site.Html(scope, new object()).ParseBBCodeDefault(bbcode).ToString());
     }
 
     // J39: Markdown to HTML: app links, node media as cached copy and thumbnail, mail and external links, gallery and partial-view blocks

@@ -15,11 +15,10 @@ namespace QuaraNo.Cms.Tests.Content;
 [Collection("Site")]
 public class MailTests(TestSite site)
 {
-    // J51: SMTP settings from the domain's cms_domain_smtp profile (password decrypted), a temp upload attached, sent to a local SMTP endpoint
+    // J51: the domain's default cms_domain_smtp profile (password decrypted), a temp upload attached, sent through the SendMessage extension to a local SMTP endpoint
     [Fact]
     public async Task MailFromTheDomainProfileWithAttachmentIsSent()
     {
-        using var scope = site.Scope(out var requestContext);
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         var server = Task.Run(() => ReceiveOne(listener));
@@ -28,11 +27,16 @@ public class MailTests(TestSite site)
         var profile = new DomainSmtpEntity
         {
             FkDomain = site.Domain.Id, Hostname = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port, Ssl = false,
-            Account = "mailer", Password = requestContext.EncryptedKey().Get("s3cret"),
+            Account = "mailer",
             AddressFrom = "site@test.local", AddressFromName = "Test Site", AddressReplyTo = "reply@test.local"
         };
         profile.Save(entityHelper);
-        var settings = requestContext.Smtp(entityHelper, profile.Id);
+        site.Domain.FkDefaultSmtp = profile.Id;
+        site.Domain.Save(entityHelper);
+        using var scope = site.Scope(out var requestContext);
+        profile.Password = requestContext.EncryptedKey().Get("s3cret");
+        profile.Save(entityHelper);
+        var settings = requestContext.Smtp();
         Assert.Equal(("\"Test Site\" <site@test.local>", "reply@test.local", "mailer", "s3cret"), (settings.AddressFrom, settings.AddressReplyTo, settings.Username, settings.Password));
         Assert.Throws<Exception>(() => requestContext.Smtp(entityHelper, profile.Id + 1000));
 
@@ -44,7 +48,7 @@ public class MailTests(TestSite site)
         var part = Assert.IsType<MimePart>(Assert.Single(message.Attachments));
         Assert.Equal(("text/plain", "report.txt", ContentEncoding.Base64), (part.ContentType.MimeType, part.FileName, part.ContentTransferEncoding));
 
-        new MailkitSmtpService().SendMessage(settings, message);
+        SmtpSettingsExtension.SendMessage(new MailkitSmtpService(), settings, message);
         var (auth, data) = await server.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal("\0mailer\0s3cret", Encoding.UTF8.GetString(System.Convert.FromBase64String(auth)));
         var received = await MimeMessage.LoadAsync(new MemoryStream(Encoding.UTF8.GetBytes(data)));

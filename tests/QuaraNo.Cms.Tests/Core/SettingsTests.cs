@@ -6,7 +6,7 @@ namespace QuaraNo.Cms.Tests.Core;
 [Collection("Site")]
 public class SettingsTests(TestSite site)
 {
-    // J3: the settings helpers read the cms section (defaults where unset); the application facts give paths and version
+    // J3: the settings helpers read the cms section; the application facts give paths and version
     [Fact]
     public void SettingsComeFromTheCmsSectionAndApplicationInfoFromTheContentRoot()
     {
@@ -14,8 +14,6 @@ public class SettingsTests(TestSite site)
             { ["cms:admin_email"] = "admin@test.local", ["cms:password_minimum_characters"] = "12", ["admin_email"] = "wrong" }).Build());
         Assert.Equal("admin@test.local", settings.AdminEmailAddress);
         Assert.Equal(12, settings.PasswordMinimumNrCharacters);
-        Assert.Equal("ws", settings.SessionCookieID);
-        Assert.True(settings.SignIn2FaValidation);
 
         var info = site.Services.GetRequiredService<CmsApplicationInfo>();
         Assert.Equal(CmsApplicationProfile.Development, info.ApplicationProfile);

@@ -29,12 +29,13 @@ public class StorageTests(TestSite site)
         Assert.Equal("8", store.Get("kv-key"));
         Assert.Equal("domain", store.Get(site.Domain, "kv-key"));
 
-        var html = site.Services.GetRequiredService<CmsHtmlCacheContainer>();
-        html.Cache["x"] = new CacheMethodOutput<string>();
+        var structure = site.Services.GetRequiredService<QuaraNo.Cms.Nodes.SiteStructureHelper>();
+        var tree = structure.Container();
+        Assert.Same(tree, structure.Container());
         var control = site.Services.GetRequiredService<ICacheControlService>();
         Assert.Contains(typeof(CmsHtmlCacheContainer), control.GetCacheControlTypes());
         control.ForceUpdate(site.Services);
-        Assert.Empty(html.Cache);
+        Assert.NotSame(tree, structure.Container());
     }
 
     // J54: an instance keeps its id in private storage and registers itself once; a configured instance_id is another instance

@@ -174,11 +174,15 @@ public class HostRequestTests(HostFixture host)
         Assert.StartsWith("<h1>", await response.Content.ReadAsStringAsync());
     }
 
-    // J30: Base controller: JSON envelope of a response
+    // J30: Base controller: JSON envelope of a response; an element's error fails it
     [Fact]
     public async Task AnswersWithTheJsonEnvelope()
     {
-        Assert.Contains("j30", await (await Send("/test/envelope")).Content.ReadAsStringAsync());
+        async Task<Newtonsoft.Json.Linq.JObject> Envelope(bool fail) => Newtonsoft.Json.Linq.JObject.Parse(await (await Send("/test/envelope?fail=" + fail)).Content.ReadAsStringAsync());
+        var ok = await Envelope(false);
+        Assert.Equal((true, "j30"), ((bool)ok["Succes"], (string)ok["Data"]));
+        var failed = await Envelope(true);
+        Assert.Equal((false, "j30 error", "Name"), ((bool)failed["Succes"], (string)failed["Error"], (string)failed["Errors"][0]["Element"]));
     }
 
     // J45: Download by key: a download added under a key is served by the base controller's download handler

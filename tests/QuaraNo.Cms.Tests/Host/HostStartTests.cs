@@ -31,11 +31,22 @@ public class HostStartTests(HostFixture host)
         Assert.Equal("middleware", (await host.Client().GetAsync("/no/controller")).Headers.GetValues("X-Plugin").Single());
     }
 
-    // J4: Request context: one scoped CmsRequestContext per request, the same one the controller gets
+    // J4: Request context: each request gets a new scoped context (its storage starts empty); background work gets a
+    // local context on the stack, whose storage goes with it when it is disposed
     [Fact]
     public async Task GivesEachRequestItsContext()
     {
-        var answer = await host.Client().GetStringAsync("/test/context");
-        Assert.StartsWith("True|", answer);
+        var client = host.Client();
+        Assert.Equal("False|False", await client.GetStringAsync("/test/storage"));
+        Assert.Equal("False|False", await client.GetStringAsync("/test/storage"));
+
+        using var scope = host.App.Services.CreateScope();
+        var stack = scope.ServiceProvider.GetRequiredService<QuaraNo.Cms.Requests.CmsRequestContextStack>();
+        var local = QuaraNo.Cms.Requests.CmsRequestContextStackExtensions.CreateLocalRequestSystemAccountContext(stack, host.SiteDomain());
+        Assert.Same(local, stack.Current);
+        Assert.True(local.IsLocalThread);
+        Assert.Equal("j4", local.Storage("j4"));
+        local.Dispose();
+        Assert.Null(stack.Current);
     }
 }

@@ -21,6 +21,14 @@ public class HostTestController : CmsRequestContextControllerBase
     public IActionResult Context() =>
         Content($"{ReferenceEquals(RequestContext, HttpContext.RequestServices.GetService<CmsRequestContext>())}|{RequestContext.Domain != null}|{RequestContext.DomainDns != null}");
 
+    class J4Marker { }
+    public IActionResult Storage()
+    {
+        var had = RequestContext.HasStorage<J4Marker>();
+        RequestContext.Storage(new J4Marker());
+        return Content($"{had}|{RequestContext.IsLocalThread}");
+    }
+
     public IActionResult Culture() =>
         Content($"{System.Globalization.CultureInfo.CurrentCulture.Name}|{HttpContext.Features.Get<IRequestCultureFeature>()?.RequestCulture.Culture.Name}");
 
@@ -77,7 +85,13 @@ public class HostTestController : CmsRequestContextControllerBase
 
     public IActionResult Fails() => throw new PageNotFoundException();
 
-    public IActionResult Envelope() { var response = CreateResponse(); response.Data = "j30"; return Json(response); }
+    public IActionResult Envelope(bool fail)
+    {
+        var response = CreateResponse();
+        (response.Data, response.Succes) = ("j30", true);
+        if (fail) response.SetError("Name", "j30 error");
+        return Json(response);
+    }
 
     public IActionResult DownloadAdd()
     {

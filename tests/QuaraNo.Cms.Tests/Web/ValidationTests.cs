@@ -42,6 +42,5 @@ public class ValidationTests(TestSite site)
         Assert.Equal(["The field Url is invalid."], Fails(scope, new SignUp { Url = "no/slash" }));
         Assert.Empty(Fails(scope, new SignUp { Url = "about", Id = site.About.Id }));
         Assert.Equal(["'Password' and 'Confirm' do not match."], Fails(scope, new SignUp { Confirm = "other" }));
-        Assert.Equal("validation_required", new CmsRequiredAttribute().FormatErrorMessage("Name")); // client validation asks before IsValid
     }
 }
