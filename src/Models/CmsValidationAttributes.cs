@@ -37,7 +37,7 @@ namespace QuaraNo.Cms.Models
         public static string GetCmsMessage(this ValidationContext validationContext, string localizationKey, params object[] items)
         {
             var cmsRequestContext = validationContext.GetService<CmsRequestContext>();
-            return string.Format(cmsRequestContext.CmsMessages(localizationKey) ?? localizationKey, items);
+            return string.Format(cmsRequestContext.CmsMessages(localizationKey), items);
         }
         public static T GetService<T>(this ValidationContext context)
         {
@@ -118,7 +118,7 @@ namespace QuaraNo.Cms.Models
             {
                 var cmsRequestContext = validationContext.GetService<CmsRequestContext>();
                 var localizedKey = cmsRequestContext.CmsMessages("error_invalid_iban");
-                return new ValidationResult(string.Format(localizedKey ?? ErrorMessageString, validationContext.MemberName));
+                return new ValidationResult(string.Format(localizedKey, validationContext.MemberName));
             }
         }
         /// <summary>

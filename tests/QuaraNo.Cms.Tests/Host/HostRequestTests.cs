@@ -168,6 +168,7 @@ public class HostRequestTests(HostFixture host)
         var response = await Send("/test/fails", ajax: true);
         Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
         Assert.StartsWith("application/json", response.Content.Headers.ContentType?.MediaType);
+        Assert.Contains("\"The page could not be found.\"", await response.Content.ReadAsStringAsync());
         // a plain request gets the exception handler's page with the same status
         response = await Send("/test/fails");
         Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);

@@ -36,6 +36,6 @@ public class FormTests(TestSite site)
 
         Assert.True(html.HasClientMessages());
         var messages = html.RenderValidationMessageContainer().ToString();
-        Assert.All(new[] { "\"required\"", "\"email\"", "\"integer\"" }, k => Assert.Contains(k, messages));
+        Assert.All(new[] { "\"required\":\"{0} is required.\"", "\"email\":\"Please enter a valid e-mail address.\"", "\"integer\":\"Please enter a whole number.\"" }, k => Assert.Contains(k, messages));
     }
 }

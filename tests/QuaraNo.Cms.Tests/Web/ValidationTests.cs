@@ -37,9 +37,9 @@ public class ValidationTests(TestSite site)
         using var scope = site.Online("/signup", out _);
         Assert.Empty(Fails(scope, new SignUp()));
         Assert.Empty(Fails(scope, new SignUp { Iban = "NL91 ABNA 0417 1643 00", Phone = "+31 30 123 4567", Tags = [1, 2] }));
-        Assert.Equal(["Name", "Vat", "The field Iban is invalid.", "Password doesn't meet requirements", "Phone", "RequiresItemsValidationTooManyItems", "The field Url is invalid."], Fails(scope, new SignUp
+        Assert.Equal(["Name", "Vat", "Iban is not a valid IBAN.", "Password doesn't meet requirements", "Phone", "Tags: choose at most 2 items.", "This URL is already in use on this domain."], Fails(scope, new SignUp
             { Name = "", Company = true, Iban = "NL91 ABNA 0417 1643 01", Password = "weakweakweak", Confirm = "weakweakweak", Phone = "abc", Tags = [1, 2, 3], Url = "about" }));
-        Assert.Equal(["The field Url is invalid."], Fails(scope, new SignUp { Url = "no/slash" }));
+        Assert.Equal(["The path may only hold letters, digits, '-', '_' and '+'."], Fails(scope, new SignUp { Url = "no/slash" }));
         Assert.Empty(Fails(scope, new SignUp { Url = "about", Id = site.About.Id }));
         Assert.Equal(["'Password' and 'Confirm' do not match."], Fails(scope, new SignUp { Confirm = "other" }));
         Assert.Equal("validation_required", new CmsRequiredAttribute().FormatErrorMessage("Name")); // client validation asks before IsValid
