@@ -5,16 +5,20 @@ namespace QuaraNo.Common.Extensions;
 
 public static class SimpleXmlTagGenerator
 {
+    static readonly HashSet<string> VoidElements = new(StringComparer.OrdinalIgnoreCase)
+        { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "source", "track", "wbr" };
+
     /// <summary>
     /// &lt;tag a="v"&gt;content&lt;/tag&gt;; attribute values are encoded. innerTag false encodes the content as text,
-    /// null/true inserts it as markup. Empty content gives &lt;tag /&gt; unless closedTag. indent/trailingLineBreak add whitespace.
+    /// null/true inserts it as markup. Empty content gives &lt;tag /&gt; for an HTML void element (input, img, br, ...) unless
+    /// closedTag; every other element gets its end tag. indent/trailingLineBreak add whitespace.
     /// </summary>
     public static string Create(string tag, IDictionary<string, string> attributes, string htmlContent = null, bool? innerTag = null, bool closedTag = false, bool indent = false, bool trailingLineBreak = false)
     {
         var sb = new StringBuilder();
         sb.Append('<').Append(tag);
         AppendAttributes(sb, attributes);
-        if (string.IsNullOrEmpty(htmlContent) && !closedTag)
+        if (string.IsNullOrEmpty(htmlContent) && !closedTag && VoidElements.Contains(tag))
             sb.Append(" />");
         else
         {

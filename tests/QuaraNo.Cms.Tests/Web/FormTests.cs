@@ -32,6 +32,7 @@ public class FormTests(TestSite site)
         Assert.Contains("data-displayname=\"Mail\"", email);
         Assert.DoesNotContain("required", service.CreateElement(html, HtmlElement.Textbox, m => m.Age).ToString());
         Assert.Contains("aria-required=\"true\"", service.CreateElement(html, HtmlElement.Textbox, m => m.Count).ToString());
+        Assert.EndsWith("></textarea>", service.CreateElement(html, HtmlElement.Textarea, m => m.Name).ToString());
         Assert.Contains("type=\"hidden\" id=\"Age\"", html.CmsHidden(m => m.Age).ToString());
 
         Assert.True(html.HasClientMessages());
