@@ -177,7 +177,7 @@ namespace QuaraNo.Orm.Entities
                     for (int i = 0; i < row.Length; i++) if (e.Assigned[i]) row[i] = e.Values[i];
                 }
                 foreach (var (name, fields) in t.Uniques)
-                    if (fields.All(f => row[f.Index] != null) && _store.Rows(t).Any(o => !ReferenceEquals(o, current) && fields.All(f => Conv.Compare(o[f.Index], row[f.Index]) == 0)))
+                    if (fields.All(f => row[f.Index] != null) && _store.Rows(t).Any(o => Convert.ToUInt32(o[t.Pk.Index]) != id && fields.All(f => Conv.Compare(o[f.Index], row[f.Index]) == 0)))
                         return Fail($"Duplicate entry for unique key '{name}' in {t.Name}");
                 Write(t, id, row);
                 e.Values = (object[])row.Clone();

@@ -10,10 +10,12 @@ namespace QuaraNo.Orm
     /// <summary>
     /// Each table is a LiteDB collection named after it; a document holds the table's columns by name, the key as _id.
     /// Tables are mirrored in memory on first use (rows are immutable arrays, replaced on write) and written through.
+    /// Several processes may share the file (Connection=shared): the collection _versions holds per table a change
+    /// counter (Stamp) and the highest id handed out (LastId); a mirror is reloaded when the file's counter moved.
     /// </summary>
     internal sealed class Store
     {
-        sealed class Data { public SortedDictionary<uint, object[]> Rows = new(); public uint LastId; public long Version; public ILiteCollection<BsonDocument> Col; }
+        sealed class Data { public SortedDictionary<uint, object[]> Rows = new(); public uint LastId; public long Version, Stamp; public ILiteCollection<BsonDocument> Col; }
         internal readonly object Sync = new();
         readonly string _connection;
         LiteDatabase _db;
@@ -30,11 +32,23 @@ namespace QuaraNo.Orm
         }
 
         LiteDatabase Db => _db ??= new LiteDatabase(_connection);
+        ILiteCollection<BsonDocument> Stamps => Db.GetCollection("_versions");
+        BsonDocument Stamp(MetaTable t) => Stamps.FindById(t.Name) ?? new BsonDocument { ["_id"] = t.Name };
+
+        /// <summary>Runs f in a LiteDB transaction; in shared mode that holds the file's mutex, so no other process writes in between.</summary>
+        T Atomic<T>(Func<T> f)
+        {
+            Db.BeginTrans();
+            try { var r = f(); Db.Commit(); return r; }
+            catch { Db.Rollback(); throw; }
+        }
 
         Data Table(MetaTable t)
         {
-            if (_tables.TryGetValue(t, out var d)) return d;
-            d = new Data { Col = Db.GetCollection(t.Name) };
+            long stamp = Stamp(t)["Stamp"].AsInt64;
+            if (_tables.TryGetValue(t, out var d) && d.Stamp == stamp) return d;
+            // first use, or another process wrote since: (re)load, with a new Version so caches recompute
+            d = new Data { Col = Db.GetCollection(t.Name), Stamp = stamp, Version = d == null ? 0 : d.Version + 1 };
             foreach (var doc in d.Col.FindAll())
             {
                 var row = new object[t.Cols.Count];
@@ -50,13 +64,24 @@ namespace QuaraNo.Orm
 
         internal List<object[]> Rows(MetaTable t) { lock (Sync) return Table(t).Rows.Values.ToList(); }
         internal object[] Get(MetaTable t, uint id) { lock (Sync) return Table(t).Rows.GetValueOrDefault(id); }
-        internal long Version(MetaTable t) { lock (Sync) return _tables.TryGetValue(t, out var d) ? d.Version : 0; }
-        internal uint NewId(MetaTable t) { lock (Sync) return ++Table(t).LastId; }
+        internal long Version(MetaTable t) { lock (Sync) return _tables.ContainsKey(t) ? Table(t).Version : 0; }
+        internal uint NewId(MetaTable t)
+        {
+            lock (Sync) return Atomic(() =>
+            {
+                var d = Table(t);
+                var s = Stamp(t);
+                d.LastId = Math.Max(d.LastId, (uint)s["LastId"].AsInt64) + 1;
+                s["LastId"] = (long)d.LastId;
+                Stamps.Upsert(s);
+                return d.LastId;
+            });
+        }
 
         /// <summary>Inserts or replaces a row (null removes it); returns the previous row.</summary>
         internal object[] Put(MetaTable t, uint id, object[] row)
         {
-            lock (Sync)
+            lock (Sync) return Atomic(() =>
             {
                 var d = Table(t);
                 d.Rows.TryGetValue(id, out var old);
@@ -70,8 +95,11 @@ namespace QuaraNo.Orm
                     d.LastId = Math.Max(d.LastId, id);
                 }
                 d.Version++;
+                var s = Stamp(t);
+                s["Stamp"] = d.Stamp = s["Stamp"].AsInt64 + 1;
+                Stamps.Upsert(s);
                 return old;
-            }
+            });
         }
 
         static BsonValue ToBson(object v) => v switch
