@@ -206,7 +206,7 @@ namespace QuaraNo.Cms.Controllers {
 					requestLog.AppendFormat("File doesnt exist (anymore)").AppendLine();
 
 					// This is caught by the catch below, like every other failure here, so a
-					// missing download ends with status 400 and a null result.
+					// missing download ends with status 400.
 					throw new PageNotFoundException();
 				}
 
@@ -233,7 +233,7 @@ namespace QuaraNo.Cms.Controllers {
 				this.Log("Download", requestLog.ToString(), isError ? ApplicationLoggingLevel.Error : ApplicationLoggingLevel.Message);
 			}
 
-			return null;
+			return this.BadRequest();
 		}
 
 		protected virtual AutoloadResponseResult CreateAutoloadResponse() {

@@ -72,7 +72,9 @@ namespace QuaraNo.Cms.Html {
 		public virtual HtmlString ParsePartialView(string partialView, object model) {
 			// Blocks on the asynchronous partial render so the result can be returned
 			// synchronously.
-			return new HtmlString( this.HtmlHelper.PartialAsync(partialView, model, this.HtmlHelper.ViewData).Result.ToString());
+			var writer = new StringWriter();
+			this.HtmlHelper.PartialAsync(partialView, model, this.HtmlHelper.ViewData).Result.WriteTo(writer, System.Text.Encodings.Web.HtmlEncoder.Default);
+			return new HtmlString( writer.ToString());
 		}
 
 		/// <summary>

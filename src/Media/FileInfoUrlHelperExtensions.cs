@@ -67,19 +67,19 @@ public static class FileInfoUrlHelperExtensions
     {
         string fullname = fileInfo.FullName;
         string path;
-        if (fullname.StartsWith(applicationInfo.PublicCachePath))
+        if (fullname.StartsWith(Path.TrimEndingDirectorySeparator(applicationInfo.PublicCachePath) + Path.DirectorySeparatorChar))
         {
             fullname = fullname.Substring(applicationInfo.PublicCachePath.Length);
             path = applicationInfo.PublicCacheVirtualPath;
         }
-        else if (fullname.StartsWith(applicationInfo.WebRootPath))
+        else if (applicationInfo.WebRootPath != null && fullname.StartsWith(applicationInfo.WebRootPath))
         {
             fullname = fullname.Substring(applicationInfo.WebRootPath.Length);
             path = "~";
         }
         else
         {
-            // Files outside both roots have no public URL.
+            // Files outside both roots (a site without a web root has only the cache) have no public URL.
             return null;
         }
 

@@ -185,6 +185,8 @@ namespace QuaraNo.Cms.Media
                 {
                     return null;
                 }
+                // The copy is indexed too, so the cleanup of the public cache path reaches it.
+                GetCachedNode(destinationFile.FullName);
             }
             return Path.Combine(Settings.CachePathPublicVirtual, hexFolder, hexDateFolder, hexWidthFolder, filename);
         }
@@ -223,6 +225,8 @@ namespace QuaraNo.Cms.Media
                 {
                     return null;
                 }
+                // The copy is indexed too, so the cleanup of the public cache path reaches it.
+                GetCachedNode(destinationFile.FullName);
             }
             return Path.Combine(Settings.CachePathPublicVirtual, hexFolder, hexDateFolder, hexSizeFolder, filename);
         }
@@ -363,6 +367,7 @@ namespace QuaraNo.Cms.Media
                 {
                     return null;
                 }
+                GetCachedNode(destination.FullName);
             }
             // Only if the thumbnail exists and has a size can we return it
             if (!(destination?.Exists ?? false) || destination!.Length <= 0)

@@ -34,7 +34,8 @@ public class TestSite : IDisposable
         public IFileProvider WebRootFileProvider { get; set; }
     }
 
-    public readonly string Root = Directory.CreateTempSubdirectory("cmstest").FullName;
+    // Not under the system temp folder, which the file-cache maintenance cleans as temporary files.
+    public readonly string Root = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "sites", Guid.NewGuid().ToString("n"))).FullName;
     public readonly ServiceProvider Services;
     public readonly DomainEntity Domain;
     public readonly DomainDnsEntity Dns;
@@ -42,10 +43,10 @@ public class TestSite : IDisposable
 
     public TestSite()
     {
-        Directory.CreateDirectory(Path.Combine(Root, "wwwroot"));
-        var env = new Env { ContentRootPath = Root, WebRootPath = Path.Combine(Root, "wwwroot") };
+        // No wwwroot, as in the example: the public cache "cache" and the private storage "cachePrivate" are siblings.
+        var env = new Env { ContentRootPath = Root };
         env.ContentRootFileProvider = new PhysicalFileProvider(env.ContentRootPath);
-        env.WebRootFileProvider = new PhysicalFileProvider(env.WebRootPath);
+        env.WebRootFileProvider = new NullFileProvider();
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
             { ["cms:ConnectionString"] = $"Filename={Root}/cms.db" }).Build();
         var services = new ServiceCollection().AddLogging()

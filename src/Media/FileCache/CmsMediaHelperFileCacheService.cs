@@ -139,9 +139,9 @@ namespace QuaraNo.Cms.Media.FileCache
                     }
                     else
                     {
-                        // This is a plain string prefix match, so a base path also matches sibling
-                        // directories whose names start with the same text.
-                        var cleanupModel = cleanup.FirstOrDefault(a => file.DirectoryName!.StartsWith(a.BasePath));
+                        // Whole folder names are compared, so a base path doesn't match a sibling
+                        // directory whose name starts with the same text.
+                        var cleanupModel = cleanup.FirstOrDefault(a => (file.DirectoryName + Path.DirectorySeparatorChar).StartsWith(Path.TrimEndingDirectorySeparator(a.BasePath) + Path.DirectorySeparatorChar));
                         if (cleanupModel != null)
                         {
                             // Age is measured from midnight today; with a TTL of 1, any file

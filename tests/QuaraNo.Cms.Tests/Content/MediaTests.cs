@@ -64,6 +64,7 @@ public class MediaTests(TestSite site)
     }
 
     // J43: the file-cache index gives a file a stable id (its copies' folder); maintenance drops entries of files that are gone
+    // and expired copies
     [Fact]
     public void FileCacheIndexAndMaintenance()
     {
@@ -79,11 +80,26 @@ public class MediaTests(TestSite site)
         Assert.NotEqual(id, cache.GetUniqueID(gone.FullName));
         gone.Delete();
 
+        // A media file in "cachePrivate" (beside the public "cache", as in the example), with its copy and thumbnail, all
+        // indexed long ago: the public cache path's expiry removes the copy and thumbnail and leaves the original.
+        var media = ContentSupport.Image(Path.Combine(Info.MediaPath, $"j43-{Guid.NewGuid():n}.png"), 10, 10);
+        var copy = new FileInfo(Path.Combine(Info.PublicCachePath, Media.CreateCopy(media)["~/cache/".Length..]));
+        var thumbnail = Media.CreateThumbnail(media, Image.Png, ThumbnailScaling.Fit, 5, 5);
+        var index = (LiteDB.ILiteCollection<CachedNode>)typeof(FileCacheHelperBase).GetField("_collection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cache);
+        foreach (var file in new[] { media, copy, thumbnail })
+        {
+            var node = index.FindOne(n => n.Fullpath == file.FullName);
+            Assert.NotNull(node);
+            node.Created = DateTime.Now.AddDays(-400);
+            index.Update(node);
+        }
+
         var activity = cache.Maintenance(requestContext);
         Assert.Equal(100, activity.Progress);
         Assert.Null(cache.GetExistingId(gone.FullName));
         Assert.Equal(id, cache.GetExistingId(kept.FullName));
         Assert.True(File.Exists(kept.FullName));
+        Assert.Equal((true, false, false), (File.Exists(media.FullName), File.Exists(copy.FullName), File.Exists(thumbnail.FullName)));
     }
 
     // J44: an upload becomes a temporary file with a JPEG thumbnail and an encrypted key to its activity; types can be refused; old ones are cleaned up

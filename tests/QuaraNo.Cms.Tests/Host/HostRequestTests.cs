@@ -186,11 +186,12 @@ public class HostRequestTests(HostFixture host)
         Assert.Equal((false, "j30 error", "Name"), ((bool)failed["Succes"], (string)failed["Error"], (string)failed["Errors"][0]["Element"]));
     }
 
-    // J45: Download by key: a download added under a key is served by the base controller's download handler
+    // J45: Download by key: a download added under a key is served by the base controller's download handler; an unknown key answers 400
     [Fact]
     public async Task DownloadsByKey()
     {
         var key = await (await Send("/test/downloadadd")).Content.ReadAsStringAsync();
         Assert.Equal("download", await (await Send("/test/downloadget?key=" + Uri.EscapeDataString(key))).Content.ReadAsStringAsync());
+        Assert.Equal(HttpStatusCode.BadRequest, (await Send("/test/downloadget?key=unknown")).StatusCode);
     }
 }

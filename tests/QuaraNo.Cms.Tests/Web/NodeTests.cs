@@ -56,7 +56,7 @@ public class NodeTests(TestSite site)
         Assert.Null(home.GetSchemaOrgBreadcrumbs(rc, home));
     }
 
-    // J16: canonical URLs use the domain's DNS entry and protocol, for paths and nodes; absolute URLs stay as they are
+    // J16: canonical URLs use the domain's DNS entry and protocol, for paths, nodes and public files; absolute URLs stay as they are
     [Fact]
     public void CanonicalUrls()
     {
@@ -67,9 +67,12 @@ public class NodeTests(TestSite site)
         Assert.Equal("https://www.test.local/", url.Canonical(rc, ""));
         Assert.Equal("http://elsewhere.local/x", url.Canonical(rc, "http://elsewhere.local/x"));
         Assert.Equal("https://www.test.local/about", url.CanonicalByNode(rc, Tree(scope).NodeById(site.About.Id)));
+        var info = site.Services.GetRequiredService<QuaraNo.Cms.Common.CmsApplicationInfo>();
+        Assert.Equal("https://www.test.local/cache/a.png", url.Canonical(rc, new FileInfo(Path.Combine(info.PublicCachePath, "a.png"))));
+        Assert.Equal("https://www.test.local/", url.Canonical(rc, new FileInfo(Path.Combine(info.MediaPath, "a.png")))); // private: no address of its own
     }
 
-    // J23: article text is rendered by its format: Html with ~ links resolved, Markdown, Text encoded, BBCode
+    // J23: article text is rendered by its format: Html with ~ links resolved, Markdown, Text encoded, BBCode, partial view
     [Fact]
     public void ArticleTextByFormat()
     {
@@ -82,5 +85,8 @@ public class NodeTests(TestSite site)
         Assert.Contains("href=\"/\"", markdown);
         Assert.Equal("&lt;b&gt;x&lt;/b&gt;", html.ParseViewModel(eNodeArticleFormat.Text, "<b>x</b>", null, null).ToString());
         Assert.Contains(">x</", html.ParseViewModel(eNodeArticleFormat.BBCode, "[b]x[/b]", null, null).ToString());
+        Directory.CreateDirectory(Path.Combine(site.Root, "Views", "Content"));
+        File.WriteAllText(Path.Combine(site.Root, "Views", "Content", "Article.cshtml"), "<i>article @Model</i>");
+        Assert.Equal("<i>article m</i>", html.ParseViewModel(eNodeArticleFormat.PartialView, "~/Views/Content/Article.cshtml\nnot the view", null, "m").ToString());
     }
 }
