@@ -64,11 +64,10 @@ public class CardHelper
 
             // Check for attribute
             var attribute = type.GetTypeInfo().GetCustomAttributes<CartDefinitionAttribute>(false).FirstOrDefault();
+            uint? fkAuthorization = null;
             if (attribute != null)
             {
-                // The resolved fkAuthorization is never copied onto the new definition below, so
-                // it has no effect on the stored row.
-                var fkAuthorization = attribute.FkAuthorization;
+                fkAuthorization = attribute.FkAuthorization;
                 if (fkAuthorization is null)
                 {
                     var bag = this.CmsAuthorizationService.Current;
@@ -84,6 +83,7 @@ public class CardHelper
                            {
                                    Label        = type.FullName,
                                    Relates      = attribute?.Related ?? related,
+                                   FkNotifyAuthorization = fkAuthorization,
                                    DateCreated  = DateTime.Now,
                                    DateModified = DateTime.Now,
                            };

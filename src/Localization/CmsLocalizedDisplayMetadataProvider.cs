@@ -226,10 +226,9 @@ namespace QuaraNo.Cms.Localization
             var localizedString = localizer[key];
             // A missing key leaves DisplayName untouched and returns false.
             if (!localizedString.ResourceNotFound) {
-                // The value is read now, under the culture current while the metadata is built,
-                // and the delegate returns that fixed string.
-                var displayName = localizedString.Value;
-                modelMetadata.DisplayName = () => displayName;
+                // The text is looked up on each call, under the culture of the request that asks;
+                // MVC keeps the metadata for the life of the application.
+                modelMetadata.DisplayName = () => localizer[key].Value;
                 return true;
             }
 

@@ -32,13 +32,22 @@ public class HostRequestTests(HostFixture host)
         Assert.Equal("True|True|True", await host.Client().GetStringAsync("/test/context"));
     }
 
-    // J6: Culture: the request culture from the domain is set on the thread and in the request-culture feature
+    // J6: Culture: the request culture from the domain is set on the thread and in the request-culture feature; display names
+    // follow the culture of each lookup
     [Fact]
     public async Task AppliesTheRequestCulture()
     {
         var parts = (await host.Client().GetStringAsync("/test/culture")).Split('|');
         Assert.Contains(parts[0], new[] { "nl-NL", "en-GB", "en-US", "de-DE", "fr-FR" });
         Assert.Equal(parts[0], parts[1]);
+
+        var metadata = host.Get<Microsoft.AspNetCore.Mvc.ModelBinding.IModelMetadataProvider>();
+        string DisplayName(string culture, string property)
+        {
+            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
+            return metadata.GetMetadataForProperties(typeof(J6Model)).Single(p => p.PropertyName == property).DisplayName;
+        }
+        Assert.Equal(("Uw naam", "Ihr Name", "Close"), (DisplayName("nl-NL", "Name"), DisplayName("de-DE", "Name"), DisplayName("en-GB", "Button")));
     }
 
     // J7: Visitor session: the session row made in one request is found through its cookie in the next ones, where a value

@@ -9,6 +9,14 @@ using QuaraNo.Cms.Session;
 
 namespace QuaraNo.Cms.Tests.Host;
 
+/// <summary>A site's own texts (J6Texts.nl.resx, J6Texts.de.resx) and a model whose display names come from them and from CmsMessages.</summary>
+public class J6Texts { }
+public class J6Model
+{
+    [QuaraNo.Cms.Localization.CmsDisplayName("YourName", ResourceType = typeof(J6Texts))] public string Name { get; set; }
+    [QuaraNo.Cms.Localization.CmsDisplayName("ButtonClose")] public string Button { get; set; }
+}
+
 [SessionCookieIdentifier(Key = "j8")]
 public class J8Model { public string Value { get; set; } }
 

@@ -31,6 +31,7 @@ public class EditRowView : RazorPage<RowModel>
 public class ViewPartsTests(TestSite site)
 {
     class Reminder { }
+    [CartDefinition("j34-editors", Related = CardsDefinitionRelates.General)] class EditorsNotice { }
 
     static TagHelperOutput Output(string tag, string child)
         => new(tag, [], (_, _) => Task.FromResult<TagHelperContent>(new DefaultTagHelperContent().SetHtmlContent(child)));
@@ -91,7 +92,8 @@ public class ViewPartsTests(TestSite site)
         Assert.Equal("four", Cached("four", node));
     }
 
-    // J34: a card reaches the recipients of its definition, replaces the older one, skips a repeated hash, and can be declined
+    // J34: a card reaches the recipients of its definition, replaces the older one, skips a repeated hash, and can be declined;
+    // a definition's [CartDefinition] group gets its cards
     [Fact]
     public void NotificationCards()
     {
@@ -112,5 +114,10 @@ public class ViewPartsTests(TestSite site)
         Assert.Equal(("second", "/check"), (card.Message, card.ActionPath));
         Assert.True(cards.Decline(rc, card));
         Assert.Equal(0, cards.GetNotificationCount(eh, rc));
+
+        var editors = cards.CmsAuthorizationService.FindOrCreate(eh, null, "j34-editors");
+        new AccountAuthorizationEntity { FkAcccount = rc.Account.Id.Value, FkAuthentication = editors.Id, DateCreated = DateTime.Now }.Save(eh);
+        cards.AddCard<EditorsNotice>(eh, "Editors", "for the group", "~/editors");
+        Assert.Equal(1, cards.GetNotificationCount(eh, rc));
     }
 }
