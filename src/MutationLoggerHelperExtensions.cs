@@ -161,14 +161,14 @@ namespace QuaraNo.Cms
 
 
         /// <summary>
-        /// Returns the lowest-id mutation that no instance has handled. fkInstance does not narrow
-        /// this query. Mutations are always compared by id after baseId, which is exclusive.
+        /// Returns the lowest-id mutation that this instance has not handled; rows of other instances
+        /// do not hide it. Mutations are always compared by id after baseId, which is exclusive.
         /// </summary>
         public static TrackMutationsEntity? GetNext(this MutationLoggerHelper mutationLoggerHelper, EntityHelper entityHelper, uint fkInstance, uint? baseId)
         {
             var query = new Query()
                 .SetTable(TrackMutationsFields.Table)
-                .AddJoin(CmsTrackMutationsHandledFields.Table, JoinType.Left, TrackMutationsFields.Id == CmsTrackMutationsHandledFields.FkMutation)
+                .AddJoin(CmsTrackMutationsHandledFields.Table, JoinType.Left, TrackMutationsFields.Id == CmsTrackMutationsHandledFields.FkMutation & CmsTrackMutationsHandledFields.FkInstance == fkInstance)
                 .AddCondition(CmsTrackMutationsHandledFields.Id == null)
                 .AddOrder(TrackMutationsFields.Id)
                 .AddGroup(TrackMutationsFields.Table);

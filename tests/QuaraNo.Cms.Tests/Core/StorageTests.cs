@@ -38,7 +38,8 @@ public class StorageTests(TestSite site)
         Assert.NotSame(tree, structure.Container());
     }
 
-    // J54: an instance keeps its id in private storage and registers itself once; a configured instance_id is another instance
+    // J54: an instance keeps its id in private storage and registers itself once; a configured instance_id is another instance,
+    // which handles the mutations on its own
     [Fact]
     public void InstanceRegistersOnceAndKeepsItsId()
     {
@@ -59,5 +60,13 @@ public class StorageTests(TestSite site)
         var rows = eh.FetchCollection<CmsInstanceEntity>().Select(i => i.Instance).ToList();
         Assert.Equal(1, rows.Count(i => i == first.Current.ToString()));
         Assert.Contains(otherId.ToString(), rows);
+
+        // A mutation handled by the first instance is still the next one for the other
+        var mutations = site.Services.GetRequiredService<QuaraNo.Cms.TrackMutations.MutationLoggerHelper>();
+        mutations.Log(null, eh, "j54", 54, TypeOfMutation.Update);
+        var logged = eh.FetchEntity<TrackMutationsEntity>(new QuaraNo.Orm.Query().SetTable(TrackMutationsFields.Table).AddOrder(TrackMutationsFields.Id, QuaraNo.Orm.OrderByDirection.Descending));
+        mutations.MarkAsHandled(eh, eh.FetchEntity<CmsInstanceEntity>(CmsInstanceFields.Id == first.Id.Value), logged);
+        Assert.Null(mutations.GetNext(eh, first.Id.Value, logged.Id - 1));
+        Assert.Equal(logged.Id, mutations.GetNext(eh, other.Id.Value, logged.Id - 1)?.Id);
     }
 }
