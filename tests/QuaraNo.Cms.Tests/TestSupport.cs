@@ -34,8 +34,7 @@ public class TestSite : IDisposable
         public IFileProvider WebRootFileProvider { get; set; }
     }
 
-    // Not under the system temp folder, which the file-cache maintenance cleans as temporary files.
-    public readonly string Root = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "sites", Guid.NewGuid().ToString("n"))).FullName;
+    public readonly string Root = Directory.CreateTempSubdirectory("cmstest").FullName;
     public readonly ServiceProvider Services;
     public readonly DomainEntity Domain;
     public readonly DomainDnsEntity Dns;
@@ -43,6 +42,8 @@ public class TestSite : IDisposable
 
     public TestSite()
     {
+        // The file-cache maintenance cleans the system temp folder as temporary files; as a site, this one doesn't lie under it.
+        Environment.SetEnvironmentVariable("TMPDIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cmstest-temp")).FullName);
         // No wwwroot, as in the example: the public cache "cache" and the private storage "cachePrivate" are siblings.
         var env = new Env { ContentRootPath = Root };
         env.ContentRootFileProvider = new PhysicalFileProvider(env.ContentRootPath);
