@@ -32,7 +32,7 @@ public class HostStartTests(HostFixture host)
     }
 
     // J4: Request context: each request gets a new scoped context (its storage starts empty); background work gets a
-    // local context on the stack, whose storage goes with it when it is disposed
+    // local context on top of the stack, which leaves it when disposed
     [Fact]
     public async Task GivesEachRequestItsContext()
     {
