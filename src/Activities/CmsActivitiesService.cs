@@ -433,9 +433,12 @@ namespace QuaraNo.Cms.Activities
                 }
             }
 
-            // The JSON is cut to the column size; a cut string will not deserialize on a later
-            // fetch.
-            activityStreamEntity.ObjData = JsonConvert.SerializeObject(activity).Max(ActivityStreamFields.ObjectData);
+            // The JSON must fit the column size; a state that would be cut is not saved, since a
+            // cut string will not deserialize on a later fetch.
+            var objData = JsonConvert.SerializeObject(activity);
+            if (objData.Max(ActivityStreamFields.ObjectData).Length != objData.Length)
+                return false;
+            activityStreamEntity.ObjData = objData;
             activityStreamEntity.Progress = activity.Progress;
             activityStreamEntity.FkRefProp = activity.FkRefProp;
             activityStreamEntity.DateModified = DateTime.Now;
