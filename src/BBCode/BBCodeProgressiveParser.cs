@@ -88,7 +88,7 @@ namespace QuaraNo.Cms.BBCode {
         }
         else if (item.SegmentType == ParserSegmentType.Open) {
           if (parentTag is not null && parentTag.Content == eBBTagContent.Literal) {
-            result.Append(text.Slice(position, partLength));
+            result.AppendEncoded(text.Slice(position, partLength).ToString());
             continue;
           }
 
