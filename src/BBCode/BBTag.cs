@@ -148,7 +148,10 @@ namespace QuaraNo.Cms.BBCode
 
             for (int i = 0; i < parameters.Length; i++) {
                 if (commit) {
-                    values.Add(key, (b_Key) ? string.Empty : value.ToString());
+                    if (b_Key)
+                        key = value.ToString();
+                    if (key.Length > 0)
+                        values[key] = (b_Key) ? string.Empty : value.ToString();
                     commit = false;
                     value.Remove(0, value.Length);
                     b_Key = true;
@@ -197,8 +200,12 @@ namespace QuaraNo.Cms.BBCode
                 }
             }
 
-            if (commit || !b_Key)
-                values.Add(key, (b_Key) ? string.Empty : value.ToString());
+            if (commit || !b_Key) {
+                if (b_Key)
+                    key = value.ToString();
+                if (key.Length > 0)
+                    values[key] = (b_Key) ? string.Empty : value.ToString();
+            }
 
             return values;
         }
