@@ -15,7 +15,7 @@ public static class BBCodeParserExtension {
     public static string ParseBBCode(this string bbcodeString, BBCodeParserConfiguration tagSet, BBCodeContext context) {
         // Null or empty input is returned unchanged.
         if (string.IsNullOrEmpty(bbcodeString))
-            return bbcodeString.ToString();
+            return bbcodeString;
         var tokenAnalyser = new TokenTextAnalyser();
 
         // Step 1: Segment string by tag.
