@@ -34,7 +34,7 @@ namespace QuaraNo.Cms.BBCode
             Tags.Add(new BBTag("img", eBBTagContent.Literal, eBBTagParameters.None,
             delegate (BBTag tag, string args, string Content, StringBuilder result, BBCodeParserConfiguration conf, BBCodeContext context, System.Collections.Generic.Dictionary<string, string> parameters)
             {
-                result.Append($@"<img src=""{(context.ResolveUrl(Content))}"" alt=""{(Path.GetFileName(Content))}"" />");
+                result.Append($@"<img src=""{new StringBuilder().AppendEncoded(context.ResolveUrl(Content))}"" alt=""{new StringBuilder().AppendEncoded(Path.GetFileName(Content))}"" />");
 
             }) { IsBlock = false });
 

@@ -33,7 +33,13 @@ namespace QuaraNo.Cms.BBCode {
       noNewLineAfterTag = false;
 
       if (parentTag != null && parentTag.Content == eBBTagContent.Literal) {
-        result.Append(currentPart);
+        // A tag with its own handler gets the text as written and encodes what it writes.
+        if (tagSet.SimpleHTMLEncode && parentTag.OnMatch == null) {
+          result.AppendEncoded(currentPart);
+        }
+        else {
+          result.Append(currentPart);
+        }
       }
       else if (tagSet.SimpleHTMLEncode) {
         result.AppendEncoded(currentPart);

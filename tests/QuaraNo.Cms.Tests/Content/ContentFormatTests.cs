@@ -21,6 +21,9 @@ public class ContentFormatTests(TestSite site)
         Assert.Equal("<p><strong>bold</strong> &lt;x&gt; <a href=\"http://a.test/\">A</a></p><ul><li>one</li><li>two</li></ul><div class=\"BBquote\">q</div>",
             html.ParseBBCodeDefault("[b]bold[/b] <x> [url=http://a.test/]A[/url]\n[list][*]one[*]two[/list][quote]q[/quote]").ToString());
         Assert.Equal("<pre class=\"BBCodesrccode\"><strong>x</strong></pre>", html.ParseBBCodeDefault("[code][b]x[/b][/code][comment]hidden[/comment]").ToString());
+        // literal content is encoded where a template writes it, and handed as written to a tag's own handler
+        Assert.Equal("<p><a href=\"http://a.test/?a=1&amp;b=2\">http://a.test/?a=1&amp;b=2</a></p>", html.ParseBBCodeDefault("[url]http://a.test/?a=1&b=2[/url]").ToString());
+        Assert.Contains("gallery-columns-3", html.ParseViewModel(eNodeArticleFormat.BBCodeCms, "[gallery]{\"Columns\":3}[/gallery]", fkNode, null).ToString());
 
         var cms = html.ParseViewModel(eNodeArticleFormat.BBCodeCms, "[img width=\"100\" height=\"50\" scaling=\"Crop\" alt=\"Red\"]photo.png[/img] [media]photo.png[/media]", fkNode, null).ToString();
         var thumbnail = ContentSupport.CachedFile(site, Src(cms));
