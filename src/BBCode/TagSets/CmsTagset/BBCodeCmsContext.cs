@@ -156,6 +156,6 @@ namespace QuaraNo.Cms.BBCode.TagSets.CmsTagset
             
         }
 
-        private static Regex regExUrl = new Regex(@"^(?<proto>\w+)://[^/]+?(?<port>:\d+)?/", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+        private static Regex regExUrl = new Regex(@"^(?<proto>\w+)://[^/]+?(?<port>:\d+)?(/|$)", RegexOptions.Compiled | RegexOptions.IgnoreCase);
     }
 }
