@@ -41,6 +41,8 @@ namespace QuaraNo.Cms.CSP
 			result.ManifestSrc = source.ManifestSrc.CopyCsp();
 			result.FrameSrc = source.FrameSrc.CopyCsp();
 			result.MediaSrc = source.MediaSrc.CopyCsp();
+			result.WorkerSrc = source.WorkerSrc.CopyCsp();
+			result.FrameAncestors = source.FrameAncestors.CopyCsp();
 			return result;
 		}
 
@@ -64,6 +66,8 @@ namespace QuaraNo.Cms.CSP
 				destination.ManifestSrc = source.ManifestSrc.MergeCsp(destination.ManifestSrc);
 				destination.FrameSrc = source.FrameSrc.MergeCsp(destination.FrameSrc);
 				destination.MediaSrc = source.MediaSrc.MergeCsp(destination.MediaSrc);
+				destination.WorkerSrc = source.WorkerSrc.MergeCsp(destination.WorkerSrc);
+				destination.FrameAncestors = source.FrameAncestors.MergeCsp(destination.FrameAncestors);
 			}
 			return destination;
 		}
