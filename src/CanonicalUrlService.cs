@@ -63,7 +63,7 @@ namespace QuaraNo.Cms
             // cached entries.
             dnsEntity = dnsEntity ?? requestContext.DomainDns ??
                         requestContext.DomainDnsCache().Where(d => d.FkDomain == domain.Id)
-                                      .OrderBy(d => d.Id == domain.FkDefaultDns ? 1 : 0)
+                                      .OrderBy(d => d.Id == domain.FkDefaultDns ? 0 : 1)
                                       .FirstOrDefault();
 
             // An entry that forces the default sends the link to the domain's default host
