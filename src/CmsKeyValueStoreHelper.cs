@@ -77,13 +77,13 @@ public class CmsKeyValueStoreHelper
         => Deserialize<T>(entityHelper, domain?.Id, key);
 
     /// <summary>
-    /// A null fkDomain reads the global entry. A missing row returns null without calling the
-    /// deserializer.
+    /// A null fkDomain reads the global entry. A missing row, or one with a null Value, returns
+    /// null without calling the deserializer.
     /// </summary>
     public virtual T? Deserialize<T>(EntityHelper entityHelper, uint? fkDomain, string key) where T : class, new()
     {
         var storageEntity = entityHelper.FetchEntity<StorageEntity>(StorageFields.Label == key & StorageFields.FkDomain == fkDomain);
-        if (storageEntity is null)
+        if (storageEntity?.Value is null)
             return null;
 
         return JsonConvert.DeserializeObject<T>(storageEntity?.Value);
