@@ -53,11 +53,11 @@ public class SessionCookieIdentifierAttribute : Attribute, ISessionCookieIdentif
 	}
 
 	/// <summary>
-	/// HttpOnly is given only when HTTPS is confirmed, so plain HTTP domains never get it.
+	/// HttpOnly follows the attribute flag and does not depend on the transport.
 	/// </summary>
 	public virtual bool UseHttpOnlyCookies(CmsRequestContext requestContext)
 	{
-		return HttpOnlyCookie && HttpsValidation(requestContext);
+		return HttpOnlyCookie;
 	}
 
 	public virtual bool UseSecureCookies(CmsRequestContext requestContext)
@@ -149,12 +149,13 @@ public class SessionCookieIdentifierAttribute : Attribute, ISessionCookieIdentif
 			options.Expires = DateTimeOffset.Now.AddSeconds((double)n);
 		}
 
-		// Secure is only looked at when HttpOnly applies; otherwise both keep their defaults.
+		// HttpOnly and Secure are decided independently; each keeps its default when not granted.
 		if (UseHttpOnlyCookies(requestContext))
 		{
 			options.HttpOnly = true;
-			options.Secure = UseSecureCookies(requestContext, settings);
 		}
+
+		options.Secure = UseSecureCookies(requestContext, settings);
 
 		return options;
 	}

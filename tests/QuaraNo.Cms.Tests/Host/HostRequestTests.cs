@@ -58,6 +58,7 @@ public class HostRequestTests(HostFixture host)
         var start = await Send("/test/sessionstart");
         var id = uint.Parse(await start.Content.ReadAsStringAsync());
         var cookies = Cookies(start);
+        Assert.Contains("httponly", start.Headers.GetValues("Set-Cookie").Single(c => c.StartsWith(cookies.Split('=')[0] + "=")).ToLowerInvariant());
         await Send("/test/push?value=j7", cookies);
         Assert.Equal("j7", await (await Send("/test/pull", cookies)).Content.ReadAsStringAsync());
 
