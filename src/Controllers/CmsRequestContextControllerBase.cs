@@ -324,7 +324,7 @@ namespace QuaraNo.Cms.Controllers {
 			// End is set only by an empty page, never by a short one, so the client always asks
 			// for one more page after the last page of data.
 			autoloadResult.End = data.IsEmpty();
-			var hash = pager.Hash;
+			autoloadResult.Hash = pager.Hash ?? this.RequestStart;
 
 			if (!data.IsEmpty()) {
 				data.PrependUrls(this.Url);
