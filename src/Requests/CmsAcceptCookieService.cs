@@ -54,7 +54,7 @@ public class CmsAcceptCookieService : ICmsAcceptCookieService
             }, $"{(disableSocialMedia ? 's' : 'S')}{(disableAnalytics ? 'a' : 'A')}");
         // Updates the per-request model so the same response already reflects the new choice.
         acceptCookieModel.Set = true;
-        acceptCookieModel.HasAcceptCookie = true;
+        acceptCookieModel.HasAcceptCookie = accepted;
         acceptCookieModel.DisableAnalytics = disableAnalytics;
         acceptCookieModel.AllowSocialMedia = !disableSocialMedia;
     }

@@ -116,8 +116,8 @@ namespace QuaraNo.Cms.Cookies.AcceptCookie
                 AdditionalSettings = additionalSettings
             });
             cmsCookie.Set = true;
-            // Always true here, even when accepted is false, although the cookie stores 0.
-            cmsCookie.HasAcceptCookie = true;
+            // Matches the value stored in the cookie.
+            cmsCookie.HasAcceptCookie = accepted;
             cmsCookie.DisableAnalytics = disableAnalytics;
             cmsCookie.AllowSocialMedia = !disableSocialMedia;
             cmsCookie.AdditionalSettings = additionalSettings;

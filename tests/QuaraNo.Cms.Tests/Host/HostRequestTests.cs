@@ -151,6 +151,10 @@ public class HostRequestTests(HostFixture host)
     {
         var accepted = await Send("/test/acceptcookies");
         Assert.Equal("True|True|True", await (await Send("/test/cookiesettings", Cookies(accepted))).Content.ReadAsStringAsync());
+        // a visitor who declines: the model of the same request and the cookie read back agree
+        var declined = await Send("/test/acceptcookies?accepted=false");
+        Assert.Equal("True|False|True", await declined.Content.ReadAsStringAsync());
+        Assert.Equal("True|False|True", await (await Send("/test/cookiesettings", Cookies(declined))).Content.ReadAsStringAsync());
     }
 
     // J26: Content-Security-Policy: the header comes from the application policy, and a change for one request stays in that request

@@ -70,10 +70,10 @@ public class HostTestController : CmsRequestContextControllerBase
     [AuthorizationRequired]
     public IActionResult Authorized() => Content("ok");
 
-    public IActionResult AcceptCookies()
+    public IActionResult AcceptCookies(bool accepted = true)
     {
-        RequestContext.GetService<QuaraNo.Cms.Cookies.AcceptCookie.ICmsAcceptCookieService>().SetAcceptCookiesCookie(RequestContext, true, true, false);
-        return Content("set");
+        RequestContext.GetService<QuaraNo.Cms.Cookies.AcceptCookie.ICmsAcceptCookieService>().SetAcceptCookiesCookie(RequestContext, accepted, true, false);
+        return CookieSettings();
     }
     public IActionResult CookieSettings()
     {
