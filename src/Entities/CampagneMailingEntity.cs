@@ -15,10 +15,9 @@ public class CampagneMailingEntity : EntityBase {
     public System.UInt32  Id  { get => base.GetValue<System.UInt32>(CampagneMailingFields.Id.Field); set => base[CampagneMailingFields.Id.Field] = value;  }
 
     /// <summary>
-    /// Declared nullable but read as a non-null UInt32, so an absent value comes back as whatever
-    /// GetValue yields for UInt32, not null.
+    /// Declared nullable and read as a nullable UInt32, so an absent value comes back as null.
     /// </summary>
-    public System.UInt32? FkCampagne  { get => (UInt32)base.GetValue<System.UInt32>(CampagneMailingFields.FkCampagne.Field); set => base[CampagneMailingFields.FkCampagne.Field] = value;  }
+    public System.UInt32? FkCampagne  { get => base.GetValue<System.UInt32?>(CampagneMailingFields.FkCampagne.Field); set => base[CampagneMailingFields.FkCampagne.Field] = value;  }
 
 	/// <summary>
 	/// Creation date, not indexed.
