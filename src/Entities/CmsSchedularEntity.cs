@@ -40,7 +40,7 @@ public class CmsSchedularEntity : EntityBase
     {
         // pk_Id holds the id of the entity that triggered this task. Which table that id points
         // into is not fixed by this column.
-        get { return this.GetValue<uint>(CmsSchedularFields.PkId.Field); }
+        get { return this.GetValue<uint?>(CmsSchedularFields.PkId.Field); }
         set { this[CmsSchedularFields.PkId.Field] = value; }
     }
 
