@@ -33,9 +33,9 @@ public static class UriRouteDataExtensions
         var parsedTemplate = route.ParsedTemplate;
         var matcher = new TemplateMatcher(parsedTemplate, route.Defaults);
         var values = new RouteValueDictionary();
-        // PathAndQuery includes the query string, so a URI with a query may fail to match the
+        // AbsolutePath excludes the query string, so only the path is matched against the
         // template.
-        if(!matcher.TryMatch(uri.PathAndQuery, values))
+        if(!matcher.TryMatch(uri.AbsolutePath, values))
             throw new Exception("Could not identity controller and action");
 
         return values;
