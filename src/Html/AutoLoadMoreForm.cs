@@ -666,7 +666,7 @@ public class AutoLoadMoreForm<M> : AutoLoadMoreRendererBase where M : new()
 			formNew = string.IsNullOrEmpty(FormNewPath)
 				? newFormScript
 				: (FormNewContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormNewPath)),
-			formOptions = new AutoLoadMoreFormOptionsModel()
+			formOptions = this.formOptions != null ? (object)this.formOptions : new AutoLoadMoreFormOptionsModel()
 			{
 				validation = true,
 				trackChanges = true,

@@ -33,7 +33,7 @@ namespace QuaraNo.Cms.Html
         public List<AutoloadMoreHoverIcon> hoverMenu { get; set; }
         public object form { get; set; }
         public object formNew { get; set; }
-        public AutoLoadMoreFormOptionsModel formOptions { get; set; }
+        public object formOptions { get; set; }
         public bool? allowNew { get; set; }
         public CmsAutoloadMoreLoadAndUpdate? loadAndUpdate { get; set; }
         public bool? initialLoad { get; set; }
