@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Reflection;
 using Microsoft.AspNetCore.Html;
@@ -10,10 +11,10 @@ namespace QuaraNo.Cms.Html;
 public static class CmsDropDownListHtmlHelperExtension
 {
     /// <summary>
-    /// Shared for the whole process and keyed only by property, so the first request's culture and
-    /// helper decide the option texts that every later request gets for that property.
+    /// Shared for the whole process and keyed by UI culture and property, so each culture gets its
+    /// own option texts.
     /// </summary>
-    private static ConcurrentDictionary<PropertyInfo, List<SelectListItem>> _cacheSelectList = new ConcurrentDictionary<PropertyInfo, List<SelectListItem>>();
+    private static ConcurrentDictionary<(String Culture, PropertyInfo Property), List<SelectListItem>> _cacheSelectList = new ConcurrentDictionary<(String Culture, PropertyInfo Property), List<SelectListItem>>();
     private static List<SelectListItem> SelectListCached<TModel, TProperty>(this IHtmlHelper<TModel> htmlHelper, Expression<Func<TModel, TProperty>> expression)
     {
         // Only a direct property access such as m => m.Status is accepted; any other expression
@@ -22,7 +23,7 @@ public static class CmsDropDownListHtmlHelperExtension
 
         // The cached lists are always sorted, unlike the uncached overloads below, which keep the
         // enum order.
-        return _cacheSelectList.GetOrAdd(property, (v) => SelectList(htmlHelper, v, true));
+        return _cacheSelectList.GetOrAdd((CultureInfo.CurrentUICulture.Name, property), (v) => SelectList(htmlHelper, v.Property, true));
     }
 
     private static List<SelectListItem> SelectList<TModel, TProperty>(this IHtmlHelper<TModel> htmlHelper, Expression<Func<TModel, TProperty>> expression)
@@ -45,11 +46,11 @@ public static class CmsDropDownListHtmlHelperExtension
     {
         if (propertyInfo != null)
         {
-            if (propertyInfo.PropertyType.IsEnum)
-            {
-                var enumType = propertyInfo.PropertyType;
+            var enumType = Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType;
 
-                return htmlHelper.SelectList().FromEnum(enumType, enumType.IsNullable(), false, sort);
+            if (enumType.IsEnum)
+            {
+                return htmlHelper.SelectList().FromEnum(enumType, propertyInfo.PropertyType.IsNullable(), false, sort);
             }
         }
 
