@@ -17,8 +17,9 @@ namespace QuaraNo.Cms.Html
 
         public static HtmlString CmsSpanControl<TModel, TProperty>(this IHtmlHelper<TModel> htmlHelper, Expression<Func<TModel, TProperty>> expression, IDictionary<string, object> htmlAttributes)
         {
-            // When no class key exists, none is added, so the span gets no "control" class.
+            // When no class key exists, one is added with the value "control".
             if (htmlAttributes == null) { htmlAttributes = new Dictionary<string, object>(); }
+            var hasClass = false;
             // Assigning to an existing key while enumerating Keys is allowed by Dictionary in
             // current .NET, but other IDictionary implementations may throw.
             foreach (var k in htmlAttributes.Keys)
@@ -28,8 +29,10 @@ namespace QuaraNo.Cms.Html
                     // Appends " control" to an existing class entry of any casing, so { class =
                     // "wide" } becomes "wide control".
                     htmlAttributes[k] = htmlAttributes[k].ToString() + " control";
+                    hasClass = true;
                 }
             }
+            if (!hasClass) { htmlAttributes["class"] = "control"; }
             return htmlHelper.GetCmsElementService().CreateElement<TModel, TProperty>(htmlHelper, HtmlElement.Span, expression, htmlAttributes);
         }
 
