@@ -107,7 +107,7 @@ namespace QuaraNo.Cms.Html {
 						case eNodeContentType.Seperator:
 							// A separator with no children would render as an empty heading, so it
 							// is left out.
-							if (child.State != eNodeState.Publish || child.Children.Count == 0) {
+							if (child.State != eNodeState.Publish || child.Children == null || child.Children.Count == 0) {
 								continue;
 							}
 							
