@@ -3,7 +3,7 @@ namespace QuaraNo.Cms;
 /// <summary>
 /// Default view names and paths used for rendering nodes, sign-in, cookies and e-mail.
 /// </summary>
-public interface ICmsViewHelperDefaults
+public partial interface ICmsViewHelperDefaults
 {
 	#region Handling viewnodes
 	string DefaultNodeView { get; }
