@@ -32,7 +32,7 @@ namespace QuaraNo.Cms.Localization
                     }
                     type = attribute.ResourceType;
                 }
-                Type localizer = typeof(ICmsStringLocalizer<>).MakeGenericType(typeof(T));
+                Type localizer = typeof(ICmsStringLocalizer<>).MakeGenericType(type);
                 return htmlHelper.GetService(localizer) as ICmsStringLocalizer;
             });
             // Callers get null when no localizer is available for T.
