@@ -7,7 +7,7 @@ using Markdig.Syntax.Inlines;
 namespace QuaraNo.Cms.MarkdownParser.Email
 {
     /// <summary>
-    /// Turns any angle-bracketed text into an email link inline.
+    /// Turns angle-bracketed email addresses into an email link inline.
     /// </summary>
     public class EmailLinkInlineParser : InlineParser, ICmsMarkdownExtension
     {
@@ -23,9 +23,9 @@ namespace QuaraNo.Cms.MarkdownParser.Email
                 var start = slice.Start;
 
                 slice.NextChar();
-                // Scans to the first closing bracket; stops at the end of the slice if none
-                // exists.
-                while (!slice.IsEmpty && slice.CurrentChar != '>')
+                // Scans to the first closing bracket; stops at whitespace or at the end of the
+                // slice if none exists.
+                while (!slice.IsEmpty && slice.CurrentChar != '>' && !char.IsWhiteSpace(slice.CurrentChar))
                 {
                     slice.NextChar();
                 }
@@ -35,8 +35,13 @@ namespace QuaraNo.Cms.MarkdownParser.Email
                 {
                     // Takes the text between the brackets, excluding both.
                     var email = slice.Text.Substring(start + 1, slice.Start - start - 1);
+                    if (email.IndexOf('@') <= 0)
+                    {
+                        return false;
+                    }
                     processor.Inline = new EmailLinkInline(email);
                     processor.Inline.Span = new Markdig.Syntax.SourceSpan(start, slice.Start);
+                    slice.NextChar();
                     return true;
                 }
             }
