@@ -121,8 +121,12 @@ namespace QuaraNo.Cms.Media
         public virtual MimetypeEntity? GetMimetypeEntity(EntityHelper entityHelper, string mimetype)
         {
             var fileType = MimetypeDetection.FindMimetypeItem(mimetype);
-            // The detected type goes straight to the insert-or-update, so a string with no known
-            // type is not caught here as it is in ValidateMimetypeInDB.
+            // The detected type goes to the insert-or-update; a string with no known
+            // type gives null, as it does in ValidateMimetypeInDB.
+            if (fileType == null)
+            {
+                return null;
+            }
             return ValidateMimetypeInDB(entityHelper, fileType);
         }
 
