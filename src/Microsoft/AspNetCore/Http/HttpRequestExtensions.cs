@@ -138,17 +138,15 @@ public static class HttpRequestExtensions
 
     public static Uri? Uri(this HttpRequest Request)
     {
-        static int normalizedPort(HttpRequest request) => request.Host.Port ?? -1;
-
         var hostname = Request.GetHostname();
         if (string.IsNullOrEmpty(hostname))
         {
             return null;
         }
         var uri = new UriBuilder(
-            Request.Scheme,
+            Request.GetScheme(),
             hostname.Split(':')[0],
-            normalizedPort(Request),
+            Request.GetPort() ?? -1,
             Request.Path,
             Request.QueryString.ToString()
         ).Uri;
