@@ -87,6 +87,8 @@ namespace QuaraNo.Cms
                 ? entityHelper.Transaction()
                 : null;
 
+            try
+            {
             var source = mutationLoggerHelper.GetOrCreateSource<T>(entityHelper);
             if (source.Exists() == false) throw new NullReferenceException();
 
@@ -111,10 +113,16 @@ namespace QuaraNo.Cms
                 entityHelper.Save(ormTrackMutationPayload);
             }
 
-            // If an exception is thrown, nothing here commits or rolls back the transaction this
-            // method opened.
+            // If an exception is thrown, the transaction this method opened is rolled back.
             if (newTransaction!=null)
                 entityHelper.Commit();
+            }
+            catch
+            {
+                if (newTransaction != null)
+                    newTransaction.Dispose();
+                throw;
+            }
         }
 
 
