@@ -155,7 +155,6 @@ public class NodeModel : NodeModelBase
     /// <summary>
     /// (RelativePathToView) - Not yet used.
     /// </summary>
-    [NodeField(NodeFieldIndex.Article)]
     public string RelativePathToView { get; set; }
 
     /// <summary>
