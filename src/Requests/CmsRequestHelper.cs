@@ -189,12 +189,14 @@ namespace QuaraNo.Cms.Requests
             // Matching is by prefix of the header text, so a cookie whose name starts with this
             // name is removed too.
             var setCookieHeaders = response.Headers
-                .Where(h => String.Equals(h.Key, "Set-Cookie", StringComparison.CurrentCultureIgnoreCase) && h.Value.ToString().StartsWith(cookieName))
+                .Where(h => String.Equals(h.Key, "Set-Cookie", StringComparison.CurrentCultureIgnoreCase))
                 .ToList();
 
             foreach (var header in setCookieHeaders)
             {
-                response.Headers.Remove(header);
+                var kept = header.Value.Where(v => v == null || !v.StartsWith(cookieName)).ToArray();
+                if (kept.Length == 0) { response.Headers.Remove(header.Key); }
+                else { response.Headers[header.Key] = kept; }
             }
         }
 
@@ -444,7 +446,7 @@ namespace QuaraNo.Cms.Requests
             {
                 // With no forced primary host, a DNS entry flagged ForceDefaultDns still redirects
                 // when it is not the domain's default.
-                if (currentDns.ForceDefaultDns == true && !(currentDns.Id == domain.FkDefaultDns))
+                if (currentDns.ForceDefaultDns == true && domain.FkDefaultDns != null && !(currentDns.Id == domain.FkDefaultDns))
                 {
                     return DomainRequestService.GetDomainDnsById(localDomainContext.Domain.FkDefaultDns.Value);
                 }
