@@ -116,12 +116,14 @@ namespace QuaraNo.Cms.Requests
 				if (matchingDnsEntity != null) {
 					result.DomainDns = matchingDnsEntity;
 
-					// A DNS entry whose domain is missing still returns here with IsMatch false
-					// and no Choice, and Domain is null.
+					// A DNS entry whose domain is missing is not a match and continues to the
+					// fallback below.
 					result.Domain = domainCollection.FirstOrDefault(d => d.Id == matchingDnsEntity.FkDomain);
 					result.IsMatch = result.Domain != null;
 					result.Choice = result.IsMatch ? DomainRequestChoice.MatchOnDns : null;
-					return result;
+					if (result.IsMatch) {
+						return result;
+					}
 				}
 			}
 
