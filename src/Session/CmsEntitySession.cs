@@ -184,7 +184,7 @@ public class CmsEntitySession : ISessionContainer, ISessionImpersonatable
     {
         if (SessionCookie?.Id != null)
         {
-            int random = RequestContext.Random().Int32(999999);
+            int random = RequestContext.Random().Int32(99999999);
 
             SessionEntity sessionEntity = new SessionEntity
             {
