@@ -126,8 +126,9 @@ public static class SessionExtensions
     /// <returns></returns>
     public static object PullObject(this ISessionContainer session, Type objectType, string key)
     {
-        // A key that was never pushed gives a null string for deserialization.
-        return JsonConvert.DeserializeObject(session.Pull(key), objectType);
+        // A key that was never pushed gives a null string, so null is returned.
+        string? value = session.Pull(key);
+        return value == null ? null : JsonConvert.DeserializeObject(value, objectType);
     }
 
     /// <summary>
@@ -139,6 +140,7 @@ public static class SessionExtensions
     /// <returns></returns>
     public static T? PullObject<T>(this ISessionContainer session, string key)
     {
-        return JsonConvert.DeserializeObject<T>(session.Pull(key));
+        string? value = session.Pull(key);
+        return value == null ? default : JsonConvert.DeserializeObject<T>(value);
     }
 }
