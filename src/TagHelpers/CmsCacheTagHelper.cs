@@ -8,7 +8,7 @@ namespace QuaraNo.Cms.TagHelpers;
 
 
 /// <summary>
-/// Caches rendered child content per page node across all requests, in the application's CmsHtmlCacheContainer.
+/// Caches rendered child content per page node and tag across all requests, in the application's CmsHtmlCacheContainer.
 /// </summary>
 [HtmlTargetElement("cms-cache")]
 public class CmsCacheTagHelper : TagHelper
@@ -29,10 +29,13 @@ public class CmsCacheTagHelper : TagHelper
     [HtmlAttributeName("Node")]
     public SiteNode Node { get; set; }
 
+    private string _uniqueId;
+
     public override void Process(TagHelperContext context, TagHelperOutput output)
     {
         // An empty tag name drops the cms-cache element itself and emits only its content.
         output.TagName = string.Empty;
+        _uniqueId = context.UniqueId;
 
         // Without a node id there is no cache key, so content is rendered every time.
         if (Node?.Id == null)
@@ -46,9 +49,9 @@ public class CmsCacheTagHelper : TagHelper
 
     protected string GetOrCreateCacheContent(TagHelperOutput output, SiteNode node)
     {
-        // The key is only the node id, so two cms-cache blocks on the same page share one entry
-        // and the first block's dependencies and timeout win.
-        var hashKey = node.Id.ToString();
+        // The key combines the node id with the tag's unique id, so each cms-cache block on a page
+        // keeps its own entry with its own dependencies and timeout.
+        var hashKey = node.Id.ToString() + "_" + _uniqueId;
 
         var cacheValue = _cache.GetOrAdd(hashKey, (hash) => {
 
