@@ -90,7 +90,10 @@ public static class CmsSchedularEntityExtension
         {
             if (dateFrom == null || currentTimePoint > dateFrom.Value)
                 list.Add(currentTimePoint);
-            currentTimePoint = schedule.GetNext(currentTimePoint);
+            var nextTimePoint = schedule.GetNext(currentTimePoint);
+            if (nextTimePoint <= currentTimePoint)
+                break;
+            currentTimePoint = nextTimePoint;
         }
 
         return list;
@@ -99,7 +102,7 @@ public static class CmsSchedularEntityExtension
     public static DateTime GetNext(this CmsSchedularModel schedule, DateTime from)
     {
         // A missing Quantity counts as 1; a Quantity of 0 returns the same moment and the loop
-        // above would never advance.
+        // above stops stepping there.
         var number = (int)(schedule.Quantity ?? 1);
 
         switch (schedule.Term)
