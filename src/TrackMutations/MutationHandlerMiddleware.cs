@@ -98,14 +98,22 @@ namespace QuaraNo.Cms.TrackMutations
 
             while (!ShutdownRequested)
             {
-                // The index check runs only once per thread, on the first pass after the database
-                // is reachable.
+                // The index check runs once per thread after the database is reachable, and again
+                // on later passes until it succeeds.
                 if (!indexRequirementValidated)
                 {
-                    indexRequirementValidated = true;
-                    if (Tracker.Handler.ValidateIndexersHasChanges())
+                    try
                     {
-                        Tracker.CreateSearchIndex();
+                        if (Tracker.Handler.ValidateIndexersHasChanges())
+                        {
+                            Tracker.CreateSearchIndex();
+                        }
+                        indexRequirementValidated = true;
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger?.LogError(ex, "Unhandled exception on index validation: {ExMessage}", ex.Message);
+                        Logging.Log("MutationHandlerMiddleware", $"Unhandled exception on index validation: {ex.Message}\n{ex.StackTrace}", ApplicationLoggingLevel.Error);
                     }
                 }
                 // Waits before each check, so the first mutation check happens only after a
