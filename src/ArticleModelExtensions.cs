@@ -40,16 +40,16 @@ namespace QuaraNo.Cms
                 // stop after the first block element rather than cutting text beforehand, so tags
                 // that span lines still close.
                 case eNodeArticleFormat.BBCodeCms:
-                    var bbCodeContext3 = parser.CreateBBCodeContext(model.Id, model);
-                    bbCodeContext3.FirstBlockElementOnly = true;
+                    var cmsTagSetContext = parser.CreateBBCodeContext(model.Id, model);
+                    cmsTagSetContext.FirstBlockElementOnly = true;
                     return parser.ParseBBCode(BBCodeConfigurationContainer.Instance["cms"],
-                        bbCodeContext3,
+                        cmsTagSetContext,
                         model.Article);
                 case eNodeArticleFormat.BBCode:
-                    var bbCodeContext2 = parser.CreateBBCodeContext(model.Id, model);
-                    bbCodeContext2.FirstBlockElementOnly = true;
+                    var defaultTagSetContext = parser.CreateBBCodeContext(model.Id, model);
+                    defaultTagSetContext.FirstBlockElementOnly = true;
                     return parser.ParseBBCode(BBCodeConfigurationContainer.Instance["default"],
-                        bbCodeContext2,
+                        defaultTagSetContext,
                         model.Article);
                 // Any other format fails loudly instead of yielding an empty teaser.
                 default:

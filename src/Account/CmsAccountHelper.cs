@@ -436,21 +436,21 @@ public class CmsAccountHelper
 				.Where(d => d.FkDomain != null)
 				.GroupBy(d => d.FkDomain!.Value))
 			{
-				var autEntity = linkedDomains.FirstOrDefault(d => d.FkDomain == domain.Key);
-				if (autEntity == null)
+				var accountDomain = linkedDomains.FirstOrDefault(d => d.FkDomain == domain.Key);
+				if (accountDomain == null)
 				{
-					autEntity = new AccountDomainEntity()
+					accountDomain = new AccountDomainEntity()
 					{
 						FkDomain = domain.Key,
 						FkAccount = accountEntity.Id
 					};
 				}
-				if (autEntity.IsDirty)
+				if (accountDomain.IsDirty)
 				{
-					autEntity.Save(entityHelper);
+					accountDomain.Save(entityHelper);
 					changes++;
 				}
-				usedDomains.Add(autEntity);
+				usedDomains.Add(accountDomain);
 			}
 		}
 

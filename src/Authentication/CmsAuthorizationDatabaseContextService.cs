@@ -49,28 +49,28 @@ namespace QuaraNo.Cms.Authentication
                 query.AddCondition(AuthorizationFields.Id == fkAuthorization);
             }
 
-            List<CmsAuthorizationModel> authore = projection.Merge(entityHelper, query);
+            List<CmsAuthorizationModel> authorizations = projection.Merge(entityHelper, query);
 
             // ToDictionary throws on a duplicate Id, so the merged projection must yield one model
             // per group.
-            Dictionary<uint?, CmsAuthorizationModel> dictm = authore.ToDictionary(k => k.Id, v => v);
-            foreach (CmsAuthorizationModel dom in authore.Where(a => !a.FkAuthChildren.IsEmpty()))
+            Dictionary<uint?, CmsAuthorizationModel> authorizationsById = authorizations.ToDictionary(k => k.Id, v => v);
+            foreach (CmsAuthorizationModel parent in authorizations.Where(a => !a.FkAuthChildren.IsEmpty()))
             {
                 // Distinct keeps a child from being linked twice when the joins repeat rows.
-                foreach (uint item in dom.FkAuthChildren.Distinct())
+                foreach (uint childId in parent.FkAuthChildren.Distinct())
                 {
-                    CmsAuthorizationModel ciptm = dictm.ContainsKey(item) ? dictm[item] : null;
+                    CmsAuthorizationModel child = authorizationsById.ContainsKey(childId) ? authorizationsById[childId] : null;
                     // Children outside the loaded set, such as another site's groups, are skipped
                     // and stay unlinked.
-                    if (ciptm != null)
+                    if (child != null)
                     {
-                        (dom.Children ??= new()).Add(ciptm);
-                        (ciptm.Parents ??= new()).Add(dom);
+                        (parent.Children ??= new()).Add(child);
+                        (child.Parents ??= new()).Add(parent);
                     }
                 }
             }
 
-            return authore;
+            return authorizations;
         }
 
         public virtual bool LoopDetection(List<CmsAuthorizationModel> authorizations)

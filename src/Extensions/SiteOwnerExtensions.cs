@@ -25,10 +25,10 @@ namespace QuaraNo.Cms.Extensions
 
         public static FileInfo? SiteImage(this SiteOwnerModel? siteOwner, CmsRequestContext requestContext)
         {
-            var twk = requestContext.ApplicationInfo();
+            var appInfo = requestContext.ApplicationInfo();
             // Gives null when there is no icon path or no web root.
-            if (!string.IsNullOrEmpty(siteOwner?.DefaultSiteIconPath) && !string.IsNullOrEmpty(twk.WebRootPath))
-                return SiteImage(siteOwner, twk.WebRootPath);
+            if (!string.IsNullOrEmpty(siteOwner?.DefaultSiteIconPath) && !string.IsNullOrEmpty(appInfo.WebRootPath))
+                return SiteImage(siteOwner, appInfo.WebRootPath);
 
             return null;
         }

@@ -437,7 +437,7 @@ namespace QuaraNo.Cms.Requests
  
             // Also covers a request with no DNS entry: with a forced primary host, any other host
             // redirects to the default.
-            if (domain.ForcePrimaryDns && domain.FkDefaultDns is uint fk2 && (currentDns == null || !(currentDns.Id == fk2)))
+            if (domain.ForcePrimaryDns && domain.FkDefaultDns is uint defaultDnsId && (currentDns == null || !(currentDns.Id == defaultDnsId)))
             {
                 return DomainRequestService.GetDomainDnsById(localDomainContext.Domain.FkDefaultDns.Value);
             }

@@ -88,9 +88,9 @@ namespace QuaraNo.Cms.Requests
 							// "sv-SE,en;q=0.8" becomes two entries with qualities.
 							var langStrArr = langs.Split(',');
 							if (langStrArr != null) {
-								var result2 = Microsoft.Net.Http.Headers.StringWithQualityHeaderValue.ParseList(langStrArr);
-								if (result2 != null) {
-									result.RequestLanguages = result2;
+								var requestLanguages = Microsoft.Net.Http.Headers.StringWithQualityHeaderValue.ParseList(langStrArr);
+								if (requestLanguages != null) {
+									result.RequestLanguages = requestLanguages;
 								}
 							}
 						}

@@ -382,10 +382,10 @@ public class CmsEntitySession : ISessionContainer, ISessionImpersonatable
     {
         CmsEntitySession session;
 
-        int timeoutInDays = requestContext.Domain.CookiePersistentTimeout * 86400 ?? (settings.SessionTimeout ?? 28800);
+        int timeoutInSeconds = requestContext.Domain.CookiePersistentTimeout * 86400 ?? (settings.SessionTimeout ?? 28800);
 
         if (sessionEntity.FkAccount != null
-            && sessionEntity.DateModified < DateTime.Now.AddSeconds(-1 * timeoutInDays))
+            && sessionEntity.DateModified < DateTime.Now.AddSeconds(-1 * timeoutInSeconds))
         {
             session = CreateNew(requestContext);
             session.Status = eSessionState.Expired;
