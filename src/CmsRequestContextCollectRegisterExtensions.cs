@@ -97,7 +97,7 @@ namespace QuaraNo.Cms
             var validationModel = new SessionRequestValidationModel()
             {
                 A = requestContext.Account?.Id,
-                I = requestContext.Session.HasSession() ? requestContext.Session.SessionId : (uint?)null,
+                I = requestContext.Session.HasSession() ? requestContext.Session.SessionId : null,
                 R = randomHelper.Int32(99999)
             };
             return encryptedKey.EncryptObject(validationModel);

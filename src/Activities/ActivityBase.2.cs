@@ -18,7 +18,7 @@ namespace QuaraNo.Cms.Activities
                 throw new MissingActivityLabelException();
             // A label longer than the database column's maximum length is rejected before anything
             // is saved.
-            if ((ulong)Label.Length > ActivityFields.Label.MaxLength)
+            if (Label.Length > ActivityFields.Label.MaxLength)
                 throw new ActivityLabelLengthException();
 
             Progress = 0;

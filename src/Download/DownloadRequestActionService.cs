@@ -48,7 +48,7 @@ namespace QuaraNo.Cms.Download
             {
                 if (string.IsNullOrEmpty(mimetype))
                 {
-                    mimetype = (string)Application.OctetStream;
+                    mimetype = Application.OctetStream;
                 }
 
                 // ContentDisposition quotes and encodes the file name; EscapeNewline is applied to

@@ -336,8 +336,8 @@ namespace QuaraNo.Cms.Nodes
                 .AddGroupingAndFields(projector)
                 .UsePager(new SimplePagerModel
                 {
-                    Page = (uint?)(page ?? 0),
-                    PageSize = (uint?)(pagesize ?? 0)
+                    Page = page ?? 0,
+                    PageSize = pagesize ?? 0
                 });
 
             return projector.Merge(entityHelper, query);
@@ -377,8 +377,8 @@ namespace QuaraNo.Cms.Nodes
                     & NodeFields.State == eNodeState.Publish)
                 .UsePager(new SimplePagerModel
                 {
-                    Page = (uint?)(page ?? 0),
-                    PageSize = (uint?)(pagesize ?? 0)
+                    Page = page ?? 0,
+                    PageSize = pagesize ?? 0
                 });
             // The tag joins here are left joins, but the condition on the tag key keeps only
             // tagged articles.

@@ -345,7 +345,7 @@ namespace QuaraNo.Cms.Requests
             {
                 A = this.Account?.Id
                 ,
-                I = Session.HasSession() ? Session.SessionId : (uint?)null
+                I = Session.HasSession() ? Session.SessionId : null
                 ,
                 R = this.Random().Int32(99999)
             };
