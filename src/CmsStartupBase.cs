@@ -160,8 +160,7 @@ public virtual void ConfigureServiceLocalization(IServiceCollection services) {
 services.AddLocalization().AddScoped(typeof(ICmsStringLocalizer<>), typeof(CmsStringLocalizer<>));
 }
 public virtual IHealthChecksBuilder ConfigureServiceHealth(IServiceCollection services) {
-IHealthChecksBuilder healthChecksBuilder=services.AddHealthChecks();
-return healthChecksBuilder;
+return services.AddHealthChecks();
 }
 public virtual void ConfigureServiceMedia(IServiceCollection services) {
 services

@@ -32,8 +32,7 @@ namespace QuaraNo.Cms
 			// name ending ".JPG".
 			var filename = PathHelpers.GetTempFileName(Path.GetExtension(originalFilename));
 			PathHelpers.DirectoryExists(dir);
-			var destination = PathHelpers.FileInfo(dir, filename);
-			return destination;
+			return PathHelpers.FileInfo(dir, filename);
 		}
 
 		public virtual TempFileInfoActivity CreateTemporaryFileActivity(CmsRequestContext requestContext, Stream fileStream, FileType streamFileType, string originalFilename)

@@ -67,8 +67,7 @@ namespace QuaraNo.Cms
         public static TrackMutationSourceEntity GetOrCreateSource<T>(this MutationLoggerHelper mutationLoggerHelper, EntityHelper entityHelper) where T : class
         {
             var type = typeof(T).Name;
-            var source = mutationLoggerHelper.GetOrCreateSource(entityHelper, type);
-            return source;
+            return mutationLoggerHelper.GetOrCreateSource(entityHelper, type);
         }
 
         public static void Log<T>(this MutationLoggerHelper mutationLoggerHelper, CmsRequestContext? requestContext, EntityHelper entityHelper, uint id, TypeOfMutation mutation) where T : class
@@ -185,8 +184,7 @@ namespace QuaraNo.Cms
             {
                 query.AddCondition(TrackMutationsFields.Id > baseId);
             }
-            var mutation = entityHelper.FetchEntity<TrackMutationsEntity>(query);
-            return mutation;
+            return entityHelper.FetchEntity<TrackMutationsEntity>(query);
         }
 
         public static TrackMutationsEntity? GetNext<T>(this MutationLoggerHelper mutationLoggerHelper, EntityHelper entityHelper, uint fkInstance) where T : class
@@ -222,8 +220,7 @@ namespace QuaraNo.Cms
                 query.AddCondition(TrackMutationsFields.Id > baseId);
             }
 
-            var mutation = entityHelper.FetchEntity<TrackMutationsEntity>(query);
-            return mutation;
+            return entityHelper.FetchEntity<TrackMutationsEntity>(query);
         }
 
         /// <summary>
@@ -252,8 +249,7 @@ namespace QuaraNo.Cms
                 query.AddCondition(TrackMutationsFields.Id > baseId);
             }
 
-            var mutation = entityHelper.FetchEntity<TrackMutationsEntity>(query);
-            return mutation;
+            return entityHelper.FetchEntity<TrackMutationsEntity>(query);
         }
     }
 }

@@ -49,9 +49,7 @@ public class ViewRenderService : IViewRenderService
 
     public async Task<string> RenderToStringAsync(string viewName, object model)
     {
-        var result = await RenderToStringAsync(viewName, model, null);
-
-        return result;
+        return await RenderToStringAsync(viewName, model, null);
     }
 
     /// <summary>
@@ -64,8 +62,7 @@ public class ViewRenderService : IViewRenderService
         if (actionContext == null) throw new Exception("ActionContext missing from serviceProvider");
 
 
-        var result = await RenderToStringAsync(actionContext, viewName, model, viewData);
-        return result;
+        return await RenderToStringAsync(actionContext, viewName, model, viewData);
     }
 
     public async Task<string> RenderToStringAsync(ActionContext actionContext, string viewName, object model, ViewDataDictionary viewData)

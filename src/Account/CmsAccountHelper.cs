@@ -80,9 +80,7 @@ public class CmsAccountHelper
 			query.AddCondition(AuthorizationFields.Id == exactAuthorisations);
 		}
 
-		List<CmsAccountModel> result = projector.Merge(entityHelper, query);
-
-		return result;
+		return projector.Merge(entityHelper, query);
 	}
 
 	public virtual CmsAccountModel? GetActiveAccountById(EntityHelper entityhelper, IDomainEntity domain, uint fkAccount)

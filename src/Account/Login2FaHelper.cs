@@ -73,8 +73,7 @@ public class Login2FaHelper
 
 	public virtual string CodeCalculation()
 	{
-		var code = CurrentTotp.ComputeTotp();
-		return code;
+		return CurrentTotp.ComputeTotp();
 	}
 
 	public virtual int RemainingTime()
@@ -104,8 +103,7 @@ public class Login2FaHelper
 		// Accepts the previous, current and next step, so with 30-second steps a code is valid for
 		// about 90 seconds.
 		var window = VerificationWindow.RfcSpecifiedNetworkDelay;
-		var result = CurrentTotp.VerifyTotp(validation, out timeWindowUsed, window);
-		return result;
+		return CurrentTotp.VerifyTotp(validation, out timeWindowUsed, window);
 	}
 
 	/// <summary>

@@ -453,7 +453,7 @@ public class CardHelper
     public virtual List<CardModel> GetOverview(EntityHelper helper, CmsRequestContext requestContext, iPagerModel pager)
     {
         var mapping = EntityProjectorMapping<CardModel>.CreateFromModel();
-        var result = helper.FetchProjection(
+        return helper.FetchProjection(
                                             mapping,
                                             new Query().SetTable(CardsFields.Table)
                                                        .AddJoin(CardsFields.Relations.Notifications)
@@ -465,7 +465,6 @@ public class CardHelper
                                                        .AddGroup(CardsNotificationFields.Id)
                                                        .AddGroup(CardsNotificationFields.DateCreated)
                                                        .AddField(mapping.Fields()), pager);
-        return result;
     }
 
     /// <summary>

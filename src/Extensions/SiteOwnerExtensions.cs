@@ -18,9 +18,7 @@ namespace QuaraNo.Cms.Extensions
                 return null;
 
             // Returns a thumbnail that fits within 200 by 200, not the original file.
-            var thumbnail = file.Thumbnail(ThumbnailScaling.Fit, 200, 200);
-
-            return thumbnail;
+            return file.Thumbnail(ThumbnailScaling.Fit, 200, 200);
         }
 
         public static FileInfo? SiteImage(this SiteOwnerModel? siteOwner, CmsRequestContext requestContext)

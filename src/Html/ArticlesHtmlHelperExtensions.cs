@@ -26,8 +26,7 @@ namespace QuaraNo.Cms.Html
             {
                 // Defaults: page 1 and 25 articles per page. The list is built before the helper
                 // is disposed.
-                List<QuaraNo.Cms.Nodes.ArticleModel> result = ViewNodeModel.FindArticles(entityHelper, node, selection ?? ListArticleSelection.All, page ?? 1, pageSize ?? 25, null);
-                return result;
+                return ViewNodeModel.FindArticles(entityHelper, node, selection ?? ListArticleSelection.All, page ?? 1, pageSize ?? 25, null);
             }
         }
     }

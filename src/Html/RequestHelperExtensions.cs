@@ -184,8 +184,7 @@ public static class RequestHelperExtensions
 					;
 			}
 
-			var valueToReturn = new HtmlString(json.ToString());
-			return valueToReturn;
+			return new HtmlString(json.ToString());
 		});
 
 		return value;

@@ -76,13 +76,7 @@ namespace QuaraNo.Cms.Html
         /// </summary>
         public static ClientValidationMessages GetClientMessages(this IHtmlHelper htmlHelper)
         {
-            var cmsRequestContext = htmlHelper.RequestContext();
-            var messages = cmsRequestContext.Storage<ClientValidationMessages>(() =>
-            {
-                var newInstance = new ClientValidationMessages();
-                return newInstance;
-            });
-            return messages;
+            return htmlHelper.RequestContext().Storage<ClientValidationMessages>(() => new ClientValidationMessages());
         }
         /// <summary>
         /// Checks storage without the factory, so this never creates the instance; it reports

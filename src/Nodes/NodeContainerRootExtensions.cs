@@ -27,8 +27,7 @@ namespace QuaraNo.Cms.Nodes
             {
                 // When no root profile has a domain, FirstOrDefault yields 0 rather than null, so
                 // callers get 0 in that case.
-                uint domain = GetProfileDomains(node.Profiles).FirstOrDefault();
-                return domain;
+                return GetProfileDomains(node.Profiles).FirstOrDefault();
             }
             else
             {

@@ -16,8 +16,6 @@ public static class SchemaOrgRequestContextExtensions
 
     public static SchemaOrgContainer SchemaOrgContainer(this CmsRequestContext requestContext)
     {
-        var container = requestContext.Storage<SchemaOrgContainer>(() => new SchemaOrgContainer());
-        
-        return container;
+        return requestContext.Storage<SchemaOrgContainer>(() => new SchemaOrgContainer());
     }
 }

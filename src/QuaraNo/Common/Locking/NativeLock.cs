@@ -65,9 +65,7 @@ public class NativeLock<T, TK>: NativeLockByStruct<TK>, ILock<T, TK> where TK : 
             return false;
         // The release callback frees the key once the run ends. A false result from GetLock means
         // the key is in use and the action was never started.
-        var result = TaskRunner.RunWithExpiration(cancellationToken, expiration, action, () => Release(lockValue), onError);
-
-        return result;
+        return TaskRunner.RunWithExpiration(cancellationToken, expiration, action, () => Release(lockValue), onError);
     }
 
     protected virtual void WaitOne(ManualResetEvent resetEvent, TimeSpan expiration)
