@@ -380,7 +380,7 @@ namespace QuaraNo.Cms
         public static long MaxRequestSize(this CmsRequestContext requestContext)
         {
             // Falls back to 1073741824 bytes (1 GiB) when the setting is unset.
-            return requestContext.Settings().MaxRequestSize ?? 1073741824;
+            return requestContext.Settings().MaxRequestSize ?? CmsStartupBase.OneGigabyte;
         }
     }
 }

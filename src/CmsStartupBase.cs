@@ -444,7 +444,7 @@ var appInfo=serviceProvider.GetService<CmsApplicationInfo>();
 bool useHeaderCachingStaticFiles=!env.IsDevelopment();
 var mediaHelper=serviceProvider.GetService<MediaSettingsHelper>();
 // If no timeout is configured, 86400 seconds (one day) is used.
-var defaultCacheDurationInSeconds=mediaHelper.CacheTimeoutStaticFiles ?? 86400;
+var defaultCacheDurationInSeconds=mediaHelper.CacheTimeoutStaticFiles ?? SessionCookieIdentifierAttribute.OneDayInSeconds;
 // IUrlHelper is registered as transient and built from the action context factory; outside a
 // request that context may not describe a real request.
 var urlHelper=serviceProvider.GetService<IUrlHelper>();

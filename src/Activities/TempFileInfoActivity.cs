@@ -125,7 +125,7 @@ namespace QuaraNo.Cms.Activities
             var now = DateTime.Now;
             // Without a configured timeout, 28800 seconds (8 hours) is used, so files created
             // before now minus 8 hours are removed.
-            var timeoutDt = now.AddSeconds(-1 * (setting.SessionTimeout ?? 28800));
+            var timeoutDt = now.AddSeconds(-1 * (setting.SessionTimeout ?? CommonSettingsHelper.DefaultSessionTimeout));
             var tempPaths = new List<string>
             {
                 requestContext.ApplicationInfo().TemporaryUploadFilePath

@@ -34,14 +34,14 @@ namespace QuaraNo.Cms.Controllers {
 			if (ex is CmsExceptionBase) {
 				var cmsEx = (CmsExceptionBase)ex;
 				// CMS exceptions may carry their own status; 500 is used otherwise.
-				context.HttpContext.Response.StatusCode = cmsEx.StatusCode ?? 500;
+				context.HttpContext.Response.StatusCode = cmsEx.StatusCode ?? StatusCodes.Status500InternalServerError;
 				if (!string.IsNullOrEmpty(cmsEx.LocalizationKey)) {
 					var localizer = context.HttpContext.RequestServices.GetService<QuaraNo.Common.Localization.ICmsStringLocalizer<CmsMessages>>();
 					// If the localized text is null, the raw exception message is kept.
 					result.Error = localizer[cmsEx.LocalizationKey] ?? result.Error;
 				}
 			} else {
-				context.HttpContext.Response.StatusCode = 500;
+				context.HttpContext.Response.StatusCode = StatusCodes.Status500InternalServerError;
 			}
 
 			context.HttpContext.Response.ContentType = "application/json";

@@ -70,7 +70,7 @@ namespace QuaraNo.Cms.Download
                 Logger.LogError(exc, exc.Message);
                 // On failure the status is 500 and null is returned, which DownloadRequestBase
                 // records as a failed download.
-                cr.StatusCode = 500;
+                cr.StatusCode = StatusCodes.Status500InternalServerError;
             }
 
             return null;

@@ -57,7 +57,7 @@ namespace QuaraNo.Cms.Download
             else
             {
                 // A missing file gives 404 and null; the activity is left unchanged.
-                requestContext.Response.StatusCode = 404;
+                requestContext.Response.StatusCode = StatusCodes.Status404NotFound;
             }
 
             return null;

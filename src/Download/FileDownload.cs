@@ -60,7 +60,7 @@ namespace QuaraNo.Cms.Download
                 // Logs the key and the resolved path, so a missing file can be traced to its
                 // download request.
                 requestContext.GetService<ApplicationLogging>().Log(nameof(FileDownload), $"Download key {this.Key} file doesn't exist: {fi.FullName}");
-                requestContext.Response.StatusCode = 404;
+                requestContext.Response.StatusCode = StatusCodes.Status404NotFound;
             }
 
             return null;

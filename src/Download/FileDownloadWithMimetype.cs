@@ -57,7 +57,7 @@ namespace QuaraNo.Cms.Download
                 return GetDownload(requestContext, tempFile.FullName, this.Filename, this.Mimetype, this.Inline);
             
             // Returning null after setting the status leaves the 404 as the whole response.
-            requestContext.Response.StatusCode = 404;
+            requestContext.Response.StatusCode = StatusCodes.Status404NotFound;
             requestContext.GetService<ApplicationLogging>()?.Log("FileDownload", "Download key " + this.Key + " file doesn't exist: " + tempFile.FullName);
             return null;
         }

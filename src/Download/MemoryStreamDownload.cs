@@ -43,7 +43,7 @@ namespace QuaraNo.Cms.Download
                 _stream.Position = 0;
                 return base.GetDownload(requestContext, _stream, Filename, Mimetype, Inline);
             }
-            requestContext.Response.StatusCode = 404;
+            requestContext.Response.StatusCode = StatusCodes.Status404NotFound;
             return null;
         }
     }

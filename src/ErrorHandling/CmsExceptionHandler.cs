@@ -114,7 +114,7 @@ public class CmsExceptionHandler : ICmsExceptionHandler
         StringBuilder builder = new StringBuilder();
         context.Response.ContentType = "text/html";
         // CmsExceptionBase carries its own status code; every other exception gives 500.
-        context.Response.StatusCode = (ex as CmsExceptionBase)?.StatusCode ?? 500;
+        context.Response.StatusCode = (ex as CmsExceptionBase)?.StatusCode ?? StatusCodes.Status500InternalServerError;
 
         if (ex != null)
         {

@@ -32,11 +32,11 @@ namespace QuaraNo.Cms.ErrorHandling
         public virtual int GetStatusCode(Exception exception)
         {
             // Any exception that is not a CmsExceptionBase maps to 500.
-            int sc = 500;
+            int sc = StatusCodes.Status500InternalServerError;
             if (exception is CmsExceptionBase cmsexception)
             {
                 // A CmsExceptionBase without its own status code also falls back to 500.
-                sc = cmsexception.StatusCode ?? 500;
+                sc = cmsexception.StatusCode ?? StatusCodes.Status500InternalServerError;
             }
             
             return sc;

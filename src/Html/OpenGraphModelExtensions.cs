@@ -42,7 +42,7 @@ namespace QuaraNo.Cms.Html
 
             if (graph.DefaultImageFile != null)
                 return Url.Canonical(requestContext,
-                    graph.DefaultImageFile.Thumbnail(ThumbnailScaling.CALCULATED_KEEPASPECT_USECROP, 600, 315));
+                    graph.DefaultImageFile.Thumbnail(ThumbnailScaling.CALCULATED_KEEPASPECT_USECROP, OpenGraphModel.MinimumImageWidth, OpenGraphModel.MinimumImageHeight));
 
             if (siteOwner?.DefaultSiteIconPath != null)
                 return Url.Canonical(requestContext, siteOwner.DefaultSiteIconPath);

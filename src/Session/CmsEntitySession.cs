@@ -382,7 +382,7 @@ public class CmsEntitySession : ISessionContainer, ISessionImpersonatable
     {
         CmsEntitySession session;
 
-        int timeoutInSeconds = requestContext.Domain.CookiePersistentTimeout * 86400 ?? (settings.SessionTimeout ?? 28800);
+        int timeoutInSeconds = requestContext.Domain.CookiePersistentTimeout * SessionCookieIdentifierAttribute.OneDayInSeconds ?? (settings.SessionTimeout ?? CommonSettingsHelper.DefaultSessionTimeout);
 
         if (sessionEntity.FkAccount != null
             && sessionEntity.DateModified < DateTime.Now.AddSeconds(-1 * timeoutInSeconds))

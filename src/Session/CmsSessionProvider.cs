@@ -69,7 +69,7 @@ public class CmsSessionProvider : ISessionProvider
         get
         {
             using EntityHelper entityHelper = EntityHelper.Create();
-            int sessionTimeout = CmsSettingsHelper.SessionTimeout ?? 28800;
+            int sessionTimeout = CmsSettingsHelper.SessionTimeout ?? CommonSettingsHelper.DefaultSessionTimeout;
 
             return entityHelper.Count<SessionEntity>(SessionFields.State == eSessionState.Active & SessionFields.DateModified > DateTime.Now.AddSeconds(-1 * sessionTimeout));
         }
@@ -77,7 +77,7 @@ public class CmsSessionProvider : ISessionProvider
 
     public virtual void ExpireSessions(CmsRequestContext requestContext)
     {
-        int sessionTimeout = requestContext.Settings().SessionTimeout ?? 28800;
+        int sessionTimeout = requestContext.Settings().SessionTimeout ?? CommonSettingsHelper.DefaultSessionTimeout;
         if(sessionTimeout <= 0)
         {
             return;

@@ -11,7 +11,7 @@ namespace QuaraNo.Cms.FileStorage.Controllers
         public CmsDisableRequestSizeLimitAttribute()
         {
             // 1,073,741,824 bytes is 1024 × 1024 × 1024, which is 1 GiB.
-            MultipartBodyLengthLimit = 1_073_741_824;
+            MultipartBodyLengthLimit = CmsStartupBase.OneGigabyte;
         }
 
         /// <summary>
