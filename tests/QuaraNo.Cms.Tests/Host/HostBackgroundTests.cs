@@ -20,11 +20,11 @@ public class HostBackgroundTests(HostFixture host)
         Assert.NotNull(host.Get<QuaraNo.Cms.Instance.ICmsInstance>().Id);
         var client = host.Client();
         await client.GetStringAsync("/test/mutate?id=47");
-        for (var wait = DateTime.Now.AddSeconds(30); !J47MutationHandler.Instance.Handled.Contains(47u) && DateTime.Now < wait; await Task.Delay(200))
+        for (var wait = DateTime.Now.AddSeconds(30); !TestMutationHandler.Instance.Handled.Contains(47u) && DateTime.Now < wait; await Task.Delay(200))
             await client.GetAsync("/health");
-        Assert.Contains(47u, J47MutationHandler.Instance.Handled);
+        Assert.Contains(47u, TestMutationHandler.Instance.Handled);
         using var entityHelper = EntityHelper.Create();
-        var mutation = entityHelper.FetchEntity<TrackMutationsEntity>(TrackMutationsFields.FkSource == J47MutationHandler.Instance.FkSource & TrackMutationsFields.FkMutation == 47u);
+        var mutation = entityHelper.FetchEntity<TrackMutationsEntity>(TrackMutationsFields.FkSource == TestMutationHandler.Instance.FkSource & TrackMutationsFields.FkMutation == 47u);
         Assert.Equal(TypeOfMutation.Update, mutation.Mutation);
         Assert.Equal(MutationHandledState.Handled, entityHelper.FetchEntity<CmsTrackMutationsHandledEntity>(CmsTrackMutationsHandledFields.FkMutation == mutation.Id).State);
     }

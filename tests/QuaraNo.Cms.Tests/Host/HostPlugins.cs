@@ -34,14 +34,14 @@ public class TestConfigureMutationHandler : ICmsConfigureMiddlewareMutationHandl
     public void ConfigureMiddlewareMutationHandler(IApplicationBuilder app, MutationHandlerContainer container)
     {
         PluginCalls.Ran[nameof(ICmsConfigureMiddlewareMutationHandler)] = container != null;
-        container.Register(J47MutationHandler.Instance = ActivatorUtilities.CreateInstance<J47MutationHandler>(app.ApplicationServices));
+        container.Register(TestMutationHandler.Instance = ActivatorUtilities.CreateInstance<TestMutationHandler>(app.ApplicationServices));
     }
 }
 
 /// <summary>A site's mutation handler (an indexer): notes the mutations of its own source that the background tracker hands it.</summary>
-public class J47MutationHandler(MutationLoggerHelper loggerHelper, IServiceScopeFactory scopes) : DefaultMutationHandlerBase(loggerHelper, scopes)
+public class TestMutationHandler(MutationLoggerHelper loggerHelper, IServiceScopeFactory scopes) : DefaultMutationHandlerBase(loggerHelper, scopes)
 {
-    public static J47MutationHandler Instance;
+    public static TestMutationHandler Instance;
     public readonly System.Collections.Concurrent.ConcurrentBag<uint> Handled = new();
 
     public override bool HandleMutation(CmsRequestContext requestContext, TrackMutationModel mutation)

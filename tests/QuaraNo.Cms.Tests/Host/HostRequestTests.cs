@@ -45,7 +45,7 @@ public class HostRequestTests(HostFixture host)
         string DisplayName(string culture, string property)
         {
             System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
-            return metadata.GetMetadataForProperties(typeof(J6Model)).Single(p => p.PropertyName == property).DisplayName;
+            return metadata.GetMetadataForProperties(typeof(LocalizedModel)).Single(p => p.PropertyName == property).DisplayName;
         }
         Assert.Equal(("Uw naam", "Ihr Name", "Close"), (DisplayName("nl-NL", "Name"), DisplayName("de-DE", "Name"), DisplayName("en-GB", "Button")));
     }

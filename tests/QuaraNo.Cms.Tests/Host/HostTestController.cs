@@ -9,16 +9,16 @@ using QuaraNo.Cms.Session;
 
 namespace QuaraNo.Cms.Tests.Host;
 
-/// <summary>A site's own texts (J6Texts.nl.resx, J6Texts.de.resx) and a model whose display names come from them and from CmsMessages.</summary>
-public class J6Texts { }
-public class J6Model
+/// <summary>A site's own texts (SiteTexts.nl.resx, SiteTexts.de.resx) and a model whose display names come from them and from CmsMessages.</summary>
+public class SiteTexts { }
+public class LocalizedModel
 {
-    [QuaraNo.Cms.Localization.CmsDisplayName("YourName", ResourceType = typeof(J6Texts))] public string Name { get; set; }
+    [QuaraNo.Cms.Localization.CmsDisplayName("YourName", ResourceType = typeof(SiteTexts))] public string Name { get; set; }
     [QuaraNo.Cms.Localization.CmsDisplayName("ButtonClose")] public string Button { get; set; }
 }
 
 [SessionCookieIdentifier(Key = "j8")]
-public class J8Model { public string Value { get; set; } }
+public class CookieModel { public string Value { get; set; } }
 
 /// <summary>A site controller on the framework's base controller; the host tests call its actions.</summary>
 [Route("test/[action]")]
@@ -29,11 +29,11 @@ public class HostTestController : CmsRequestContextControllerBase
     public IActionResult Context() =>
         Content($"{ReferenceEquals(RequestContext, HttpContext.RequestServices.GetService<CmsRequestContext>())}|{RequestContext.Domain != null}|{RequestContext.DomainDns != null}");
 
-    class J4Marker { }
+    class StorageMarker { }
     public IActionResult Storage()
     {
-        var had = RequestContext.HasStorage<J4Marker>();
-        RequestContext.Storage(new J4Marker());
+        var had = RequestContext.HasStorage<StorageMarker>();
+        RequestContext.Storage(new StorageMarker());
         return Content($"{had}|{RequestContext.IsLocalThread}");
     }
 
@@ -56,12 +56,12 @@ public class HostTestController : CmsRequestContextControllerBase
     public IActionResult Mutate(uint id)
     {
         using var entityHelper = QuaraNo.Orm.Entities.EntityHelper.Create();
-        J47MutationHandler.Instance.AddMutation(RequestContext, entityHelper, id, QuaraNo.Cms.Entities.TypeOfMutation.Update);
+        TestMutationHandler.Instance.AddMutation(RequestContext, entityHelper, id, QuaraNo.Cms.Entities.TypeOfMutation.Update);
         return Content("logged");
     }
 
-    public IActionResult CookieSet(string value) => Content(RequestContext.SessionCookie(new J8Model { Value = value })?.Value ?? "");
-    public IActionResult CookieGet() => Content(RequestContext.SessionCookie<J8Model>()?.Value ?? "");
+    public IActionResult CookieSet(string value) => Content(RequestContext.SessionCookie(new CookieModel { Value = value })?.Value ?? "");
+    public IActionResult CookieGet() => Content(RequestContext.SessionCookie<CookieModel>()?.Value ?? "");
 
     public IActionResult Token() => Content(RequestContext.SessionRequestValidator());
     [SessionRequestValidator]
