@@ -88,38 +88,37 @@ namespace QuaraNo.Cms
 
             try
             {
-            var source = mutationLoggerHelper.GetOrCreateSource<T>(entityHelper);
-            if (source.Exists() == false) throw new NullReferenceException();
+                var source = mutationLoggerHelper.GetOrCreateSource<T>(entityHelper);
+                if (source.Exists() == false) throw new NullReferenceException();
 
-            var ormTrackMutation = new TrackMutationsEntity
-            {
-                FkAccount = requestContext?.Account?.Id,
-                FkSource = source.Id,
-                FkMutation = id,
-                Mutation = mutation,
-                DateModified = DateTime.Now
-            };
-            // The mutation must be saved first, because the payload needs its generated id.
-            entityHelper.Save(ormTrackMutation);
-
-            if (payload != null)
-            {
-                var ormTrackMutationPayload = new TrackMutationsPayloadEntity()
+                var ormTrackMutation = new TrackMutationsEntity
                 {
-                    FkTrackMutations = ormTrackMutation.Id,
-                    Payload = Newtonsoft.Json.JsonConvert.SerializeObject(payload)
+                    FkAccount = requestContext?.Account?.Id,
+                    FkSource = source.Id,
+                    FkMutation = id,
+                    Mutation = mutation,
+                    DateModified = DateTime.Now
                 };
-                entityHelper.Save(ormTrackMutationPayload);
-            }
+                // The mutation must be saved first, because the payload needs its generated id.
+                entityHelper.Save(ormTrackMutation);
 
-            // If an exception is thrown, the transaction this method opened is rolled back.
-            if (newTransaction!=null)
-                entityHelper.Commit();
+                if (payload != null)
+                {
+                    var ormTrackMutationPayload = new TrackMutationsPayloadEntity()
+                    {
+                        FkTrackMutations = ormTrackMutation.Id,
+                        Payload = Newtonsoft.Json.JsonConvert.SerializeObject(payload)
+                    };
+                    entityHelper.Save(ormTrackMutationPayload);
+                }
+
+                // If an exception is thrown, the transaction this method opened is rolled back.
+                if (newTransaction!=null)
+                    entityHelper.Commit();
             }
             catch
             {
-                if (newTransaction != null)
-                    newTransaction.Dispose();
+                newTransaction?.Dispose();
                 throw;
             }
         }

@@ -68,7 +68,7 @@ namespace QuaraNo.Cms.Common
                     // dictionary is rebuilt in registration order.
                     foreach (var grouping in ics.Classes.GroupBy(c => c.CmsId))
                     {
-                        if (!newDict.ContainsKey(grouping.Key)) newDict.Add(grouping.Key, grouping.First().CssClass);
+                        newDict.TryAdd(grouping.Key, grouping.First().CssClass);
                     }
                 }
                 cachedlist = newDict;
