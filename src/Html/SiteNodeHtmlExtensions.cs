@@ -83,7 +83,7 @@ namespace QuaraNo.Cms.Html
                     .Append(helper.Encode(node.TitleMenu))
                     ;
 
-            if (node.Children.Count > 0)
+            if (node.Children?.Count > 0)
             {
                 ret.Append("<ul>");
 
