@@ -436,7 +436,7 @@ namespace QuaraNo.Cms.Activities
             // The JSON must fit the column size; a state that would be cut is not saved, since a
             // cut string will not deserialize on a later fetch.
             var objData = JsonConvert.SerializeObject(activity);
-            if (objData.Max(ActivityStreamFields.ObjectData).Length != objData.Length)
+            if (objData.Length > ActivityStreamFields.Maxlength.ObjectData)
                 return false;
             activityStreamEntity.ObjData = objData;
             activityStreamEntity.Progress = activity.Progress;

@@ -120,14 +120,9 @@ namespace QuaraNo.Cms.Media
 
         public virtual MimetypeEntity? GetMimetypeEntity(EntityHelper entityHelper, string mimetype)
         {
-            var fileType = MimetypeDetection.FindMimetypeItem(mimetype);
-            // The detected type goes to the insert-or-update; a string with no known
-            // type gives null, as it does in ValidateMimetypeInDB.
-            if (fileType == null)
-            {
-                return null;
-            }
-            return ValidateMimetypeInDB(entityHelper, fileType);
+            // The detected type goes to the insert-or-update; a string with no known type gives
+            // null.
+            return ValidateMimetypeInDB(entityHelper, mimetype);
         }
 
         #endregion
