@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc;
@@ -111,7 +112,7 @@ namespace QuaraNo.Cms.Html {
 								continue;
 							}
 							
-							sb.Append("<li>").Append( child.TitleMenu );
+							sb.Append("<li>").Append( WebUtility.HtmlEncode(child.TitleMenu) );
 							listItemAdded = true;
 							break;
 						case eNodeContentType.CmsPage:
@@ -151,7 +152,7 @@ namespace QuaraNo.Cms.Html {
 							sb.AppendFormat("<li{0}>", selectedNode ? " class=\"selected\"" : string.Empty)
 								.Append( SimpleXmlTagGenerator.Create(
 									"h2",
-									SimpleXmlTagGenerator.Create( "a", attributes, child.TitleMenu ?? child.Title, null, true), true, true)
+									SimpleXmlTagGenerator.Create( "a", attributes, child.TitleMenu ?? child.Title, false, true), true, true)
 								);
 							
 							listItemAdded = true;

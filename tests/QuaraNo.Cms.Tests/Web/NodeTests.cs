@@ -48,6 +48,9 @@ public class NodeTests(TestSite site)
         var html = site.Html(scope, new object());
         var nav = html.NavigationList(home, 2, about).ToString();
         Assert.Contains("<li class=\"selected\"><a href=\"/about\">About us</a></li>", nav);
+        var separator = new StaticSiteNode { ContentType = eNodeContentType.Seperator, State = eNodeState.Publish, TitleMenu = "Q&A <i>", Children = [about] };
+        var h2 = html.H2NavigationList(new DummySiteNode { Children = [separator] }, 2).ToString();
+        Assert.Equal((true, true), (h2.Contains("<li>Q&amp;A &lt;i&gt;<ul>"), h2.Contains(">About us</a>")));
         Assert.DoesNotContain("Draft", nav);
         Assert.Equal("<ul class=\"breadcrumbs\"><li><a href=\"/\" title=\"Home\">Home</a></li></ul>", html.Breadcrumbs(about.GetParentListCustomHome(home)).ToString());
         var crumbs = home.GetSchemaOrgBreadcrumbs(rc, about);
