@@ -30,6 +30,13 @@ public class HostRequestTests(HostFixture host)
     public async Task FindsTheDomainOfTheRequest()
     {
         Assert.Equal("True|True|True", await host.Client().GetStringAsync("/test/context"));
+        // the forwarding headers count only from a proxy on this machine, whose address is the last one
+        var http = new Microsoft.AspNetCore.Http.DefaultHttpContext();
+        http.Request.Headers["X-Forwarded-For"] = "10.0.0.1, 198.51.100.7";
+        http.Connection.RemoteIpAddress = IPAddress.Parse("203.0.113.9");
+        Assert.Equal(("203.0.113.9", false), (http.Request.RemoteIPAddres().address.ToString(), http.Request.RemoteIPAddres().behindProxy));
+        http.Connection.RemoteIpAddress = IPAddress.Loopback;
+        Assert.Equal(("198.51.100.7", true), (http.Request.RemoteIPAddres().address.ToString(), http.Request.RemoteIPAddres().behindProxy));
     }
 
     // J6: Culture: the request culture from the domain is set on the thread and in the request-culture feature; display names

@@ -177,15 +177,19 @@ public static class HttpRequestExtensions
         IPAddress? ip = null;
         string? ipClient;
         bool behindProxy = false;
-        if (!string.IsNullOrEmpty(ipClient = request.Headers[HttpHeaderXForwardedFor]))
+        // Forwarding headers count only on a connection from this machine, the proxy in front of
+        // the site; the last forwarded address is the one that proxy added.
+        var connection = request.HttpContext.Connection.RemoteIpAddress;
+        bool trustedProxy = connection != null && IPAddress.IsLoopback(connection);
+        if (trustedProxy && !string.IsNullOrEmpty(ipClient = request.Headers[HttpHeaderXForwardedFor]))
         {
-            if (IPAddress.TryParse(ipClient.Split(',').FirstOrDefault() ?? "", out ip))
+            if (IPAddress.TryParse(ipClient.Split(',').LastOrDefault()?.Trim() ?? "", out ip))
             {
                 behindProxy = true;
                 return new RemoteIPModel(ip, behindProxy);
             }
         }
-        if (!string.IsNullOrEmpty(ipClient = request.Headers[HttpHeaderRemoteAddr]))
+        if (trustedProxy && !string.IsNullOrEmpty(ipClient = request.Headers[HttpHeaderRemoteAddr]))
         {
             if (IPAddress.TryParse(ipClient.Split(',').FirstOrDefault() ?? "", out ip))
             {
