@@ -176,8 +176,7 @@ public class CardHelper
 
     /// <summary>
     /// True when a card of this definition already has the same quantity and hash. A null quantity
-    /// or null hash is compared with ==, so whether null matches null depends on how the query
-    /// layer translates it.
+    /// or null hash matches a card stored without one.
     /// </summary>
     protected virtual bool CardQuantityExistingHash(EntityHelper entityHelper, CardsDefinitionEntity cardDefinition, int? quantity, string hash)
     {
@@ -189,7 +188,8 @@ public class CardHelper
 
     /// <summary>
     /// Adds a card and replaces older open notifications of the same type, or of the same type and
-    /// related item. When quantity and hash equal an existing card, nothing is changed.
+    /// related item. When a quantity or hash is given and both equal an existing card, nothing is
+    /// changed.
     /// </summary>
     public virtual void AddCard<T>(EntityHelper entityHelper, uint? fkRelated, string title, string message, string url, int? quantity, object updateHash) where T : class
     {
@@ -204,8 +204,8 @@ public class CardHelper
             throw new Exception($"Card definition '{typeof(T)}' does not exist");
         }
 
-        // Check if the same hash exists for the card
-        if (CardQuantityExistingHash(entityHelper, cardDefinition, quantity, hash))
+        // Check if the same hash exists for the card; a card with neither quantity nor hash is always added
+        if ((quantity.HasValue || hash != null) && CardQuantityExistingHash(entityHelper, cardDefinition, quantity, hash))
         {
             return;
         }

@@ -114,10 +114,12 @@ public class ViewPartsTests(TestSite site)
         Assert.Equal(("second", "/check"), (card.Message, card.ActionPath));
         Assert.True(cards.Decline(rc, card));
         Assert.Equal(0, cards.GetNotificationCount(eh, rc));
+        cards.AddCard<Reminder>(eh, "Plain", "no quantity or hash", "~/plain"); // like the first card, yet added
+        Assert.Equal(1, cards.GetNotificationCount(eh, rc));
 
         var editors = cards.CmsAuthorizationService.FindOrCreate(eh, null, "j34-editors");
         new AccountAuthorizationEntity { FkAcccount = rc.Account.Id.Value, FkAuthentication = editors.Id, DateCreated = DateTime.Now }.Save(eh);
         cards.AddCard<EditorsNotice>(eh, "Editors", "for the group", "~/editors");
-        Assert.Equal(1, cards.GetNotificationCount(eh, rc));
+        Assert.Equal(2, cards.GetNotificationCount(eh, rc));
     }
 }
