@@ -246,8 +246,8 @@ namespace QuaraNo.Cms.Authentication
                         DateCreated = DateTime.Now,
                     };
                 }
-                // Role rows carry the group's site, so FkDomain must be set or this throws.
-                relation.FkDomain = authEntity.FkDomain.Value;
+                // Role rows carry the group's site; a site-less group gives role rows without one.
+                relation.FkDomain = authEntity.FkDomain;
                 if (relation.IsDirty)
                 {
                     relation.DateModified = DateTime.Now;

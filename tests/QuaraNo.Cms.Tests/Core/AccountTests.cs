@@ -78,6 +78,10 @@ public class AccountTests(TestSite site)
         Assert.NotEqual(before.Salt, after.Salt);
         Assert.True(helper.AccountPasswordHelper.ValidatePassword(after, "An0ther!pass"));
         Assert.False(helper.AccountPasswordHelper.ValidatePassword(after, Password));
+
+        // an authorization group for every site keeps its roles
+        var group = new Authentication.CmsAuthorizationModel { Label = "j12-every-site", Roles = [1] };
+        Assert.Equal([1], site.Services.GetRequiredService<Authentication.ICmsAuthorizationContextService>().Save(rc, group).Roles);
     }
 
     // The password rules: empty, too short, missing a kind of character, on the block list
