@@ -136,12 +136,8 @@ namespace QuaraNo.Cms.Media
                 throw new Exception("Storage path does not exist");
             }
             var file = new FileInfo(Path.Combine(directory, media.Filename));
-            if (file.Exists)
-            {
-                // The old file is removed first so the copy below replaces it cleanly.
-                File.Delete(file.FullName);
-            }
-            // Copy the file to the storage directory
+            // Copy the file to the storage directory; it replaces an old file only once the copy can
+            // be made, so a failed copy keeps the stored media
             File.Copy(tmpFile.TemporaryFile.FullName, file.FullName, true);
             // Delete the temporary file
             File.Delete(tmpFile.TemporaryFile.FullName);

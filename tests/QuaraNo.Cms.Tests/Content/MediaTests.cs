@@ -133,5 +133,12 @@ public class MediaTests(TestSite site)
         File.SetCreationTime(model.File.FullName, DateTime.Now.AddDays(-2));
         TempFileInfoActivity.CleanUpTempFiles(requestContext);
         Assert.False(File.Exists(model.File.FullName));
+
+        // a temporary file moves to its node's media folder; a replacement whose copy fails keeps the stored file
+        var stored = new MediaEntity { FkNode = site.Home.Id, Filename = "notes.txt" };
+        var moved = new TempFileInfoActivity { TemporaryFullname = notes.FullName };
+        Media.AddFile(stored, moved);
+        Assert.ThrowsAny<IOException>(() => Media.AddFile(stored, moved));
+        Assert.Equal("text", File.ReadAllText(Media.FileInfo(stored).FullName));
     }
 }
