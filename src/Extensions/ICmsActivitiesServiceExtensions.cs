@@ -8,6 +8,6 @@ namespace QuaraNo.Cms.Extensions
     public static class ICmsActivitiesServiceExtensions
     {
         public static T? GetActivityFromData<T>(this ICmsActivitiesService service, EntityHelper entityHelper, Dictionary<iMetaDataField, object> values) where T : iActivity, new()
-            => GetActivityFromData<T>(service, entityHelper, values);
+            => service.GetActivityFromData<T>(entityHelper, values);
     }
 }

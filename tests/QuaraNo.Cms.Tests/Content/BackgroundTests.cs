@@ -45,6 +45,8 @@ public class BackgroundTests(TestSite site)
         Assert.True(owned.Save(requestContext, new MockupAccountModel { Id = 7001 }));
         Assert.NotNull(ImportActivity.Fetch(new MockupAccountModel { Id = 7001 }, owned.Id.Value));
         Assert.Null(ImportActivity.Fetch(new MockupAccountModel { Id = 7002 }, owned.Id.Value));
+        using var entityHelper = EntityHelper.Create();
+        Assert.Null(Extensions.ICmsActivitiesServiceExtensions.GetActivityFromData<ImportActivity>(site.Services.GetRequiredService<ICmsActivitiesService>(), entityHelper, []));
     }
 
     // J49: queued tasks run in order on the worker under the monitor, saved as done (100) or failed (-1 with the error)
