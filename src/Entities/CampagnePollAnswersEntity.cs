@@ -21,13 +21,13 @@ public class CampagnePollAnswersEntity : EntityBase {
     public System.UInt32? FkPoll  { get => base.GetValue<System.UInt32?>(CampagnePollAnswersFields.FkPoll.Field); set => base[CampagnePollAnswersFields.FkPoll.Field] = value;  }
 
     /// <summary>(Index: ix_session)</summary>
-    public System.String? FkSession  { get => base.GetValue<System.String?>(CampagnePollAnswersFields.FkSession.Field); set => base[CampagnePollAnswersFields.FkSession.Field] = value;  }
+    public System.UInt32? FkSession  { get => base.GetValue<System.UInt32?>(CampagnePollAnswersFields.FkSession.Field); set => base[CampagnePollAnswersFields.FkSession.Field] = value;  }
 
     /// <summary>(Index: ix_account)</summary>
-    public System.String? FkAccount  { get => base.GetValue<System.String?>(CampagnePollAnswersFields.FkAccount.Field); set => base[CampagnePollAnswersFields.FkAccount.Field] = value;  }
+    public System.UInt32? FkAccount  { get => base.GetValue<System.UInt32?>(CampagnePollAnswersFields.FkAccount.Field); set => base[CampagnePollAnswersFields.FkAccount.Field] = value;  }
 
     /// <summary>(Index: ix_answer)</summary>
-    public System.String? FkAnswer  { get => base.GetValue<System.String?>(CampagnePollAnswersFields.FkAnswer.Field); set => base[CampagnePollAnswersFields.FkAnswer.Field] = value;  }
+    public System.UInt32? FkAnswer  { get => base.GetValue<System.UInt32?>(CampagnePollAnswersFields.FkAnswer.Field); set => base[CampagnePollAnswersFields.FkAnswer.Field] = value;  }
 
 	/// <summary>
 	/// Creation date of the answer.

@@ -38,7 +38,7 @@ namespace QuaraNo.Cms.SchemaOrg
         public float? BestRating { get; set; }
 
         [DataMember(Name = "@type")]
-        public string Type { get; set; } = "aggregateRating";
+        public string Type { get; set; } = "AggregateRating";
     }
 
     /// <summary>
