@@ -155,10 +155,9 @@ namespace QuaraNo.Cms.Media
             var filename = filenameToUse ?? original.Name;
             var inode = FileCache.GetUniqueID(original.FullName);
             var hexFolder = inode.ToString("x");
-            // The write time becomes a number in yyyyMMddhhmmss form, then hex, so a changed
-            // source file lands in a new folder and older copies are not served. The "hh" is a
-            // 12-hour clock, so 1 pm and 1 am give the same digits.
-            var hexDateFolder = Convert.ToUInt64(original.LastWriteTime.ToString("yyyyMMddhhmmss")).ToString("x");
+            // The write time becomes a number in yyyyMMddHHmmss form, then hex, so a changed
+            // source file lands in a new folder and older copies are not served.
+            var hexDateFolder = Convert.ToUInt64(original.LastWriteTime.ToString("yyyyMMddHHmmss")).ToString("x");
             // The folder is a hash of the file name, so different names for one source get
             // separate folders; string hashes are not stable across processes, so the folder can
             // change after a restart.
@@ -201,7 +200,7 @@ namespace QuaraNo.Cms.Media
             var filename = Path.GetFileNameWithoutExtension(original.Name) + "." + mimetype!.Extensions[0];
             var inode = FileCache.GetUniqueID(original.FullName);
             var hexFolder = inode.ToString("x");
-            var hexDateFolder = Convert.ToUInt64(original.LastWriteTime.ToString("yyyyMMddhhmmss")).ToString("x");
+            var hexDateFolder = Convert.ToUInt64(original.LastWriteTime.ToString("yyyyMMddHHmmss")).ToString("x");
             // Size folder is width and height as four hex digits each, the scaling value, then a
             // fixed "00"; for example 200x100 with scaling 1 gives "00c80064100".
             var hexSizeFolder = $"{x:x4}{y:x4}{(int)scaling}{0:x2}";
@@ -287,7 +286,7 @@ namespace QuaraNo.Cms.Media
         public virtual FileInfo SuggestedThumbnailFullPath(FileInfo sourceFile, CachedNode sourceCachedNode, FileType outputMimetype, ThumbnailScaling scaling, ImageGravity gravity, int? width, int? height, ImageQuality quality)
         {
             var hexFolder = sourceCachedNode.Id.ToString("x");
-            var hexDateFolder = Convert.ToUInt64(sourceFile.LastWriteTime.ToString("yyyyMMddhhmmss")).ToString("x");
+            var hexDateFolder = Convert.ToUInt64(sourceFile.LastWriteTime.ToString("yyyyMMddHHmmss")).ToString("x");
             // Default gravity and Quality60 add nothing to the folder name, so paths for the
             // default settings stay short and shared.
             var hexGravity = gravity != default ? $"{(int)gravity:x2}" : null;

@@ -126,7 +126,7 @@ public class HostRequestTests(HostFixture host)
             return await host.Client().GetStringAsync("/test/copy?name=j41.txt");
         }
         var first = await Publish("first", new DateTime(2024, 1, 1, 10, 0, 0));
-        var second = await Publish("second", new DateTime(2024, 1, 2, 10, 0, 0));
+        var second = await Publish("second", new DateTime(2024, 1, 1, 22, 0, 0));
         Assert.StartsWith("/cache/", first);
         Assert.NotEqual(first, second);
         Assert.Equal("first", await host.Client().GetStringAsync(first));
