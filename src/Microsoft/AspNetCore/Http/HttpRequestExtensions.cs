@@ -179,8 +179,8 @@ public static class HttpRequestExtensions
         bool behindProxy = false;
         // Forwarding headers count only on a connection from this machine, the proxy in front of
         // the site; the last forwarded address is the one that proxy added.
-        var connection = request.HttpContext.Connection.RemoteIpAddress;
-        bool trustedProxy = connection != null && IPAddress.IsLoopback(connection);
+        var connectionAddress = request.HttpContext.Connection.RemoteIpAddress;
+        bool trustedProxy = connectionAddress != null && IPAddress.IsLoopback(connectionAddress);
         if (trustedProxy && !string.IsNullOrEmpty(ipClient = request.Headers[HttpHeaderXForwardedFor]))
         {
             if (IPAddress.TryParse(ipClient.Split(',').LastOrDefault()?.Trim() ?? "", out ip))
@@ -199,13 +199,13 @@ public static class HttpRequestExtensions
         }
         if (!string.IsNullOrEmpty(ipClient = request.Headers[HttpHeaderMsAspNetCoreToken]))
         {
-            ip = request.HttpContext.Connection.RemoteIpAddress;
+            ip = connectionAddress;
             behindProxy = true;
         }
         else
         {
             behindProxy = false;
-            ip = request.HttpContext.Connection.RemoteIpAddress;
+            ip = connectionAddress;
         }
         return new RemoteIPModel(ip, behindProxy);
     }
